@@ -1,0 +1,16 @@
+using UnityEngine;
+
+[CreateAssetMenu(fileName = "Natural Effect", menuName = "Data/Item Effect/Natural")]
+public class NaturalEffect : ItemEffect
+{
+    public int elementalMasteryModifer;
+
+    public override void ExecuteEffectOnPlayer(EquipmentEffectCooldownInfo _equipmentEffect, Player _player)
+    {
+        base.ExecuteEffectOnPlayer(_equipmentEffect, _player);
+        player.playerStats.elementalMastery.AddModifier(elementalMasteryModifer);
+
+        _equipmentEffect.equipment.SetIntoCooldown(_equipmentEffect);
+    }
+
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class KuiLongBlueFire : MonoBehaviour
+{
+    void Start()
+    {
+        
+    }
+
+    void Update()
+    {
+        
+    }
+}

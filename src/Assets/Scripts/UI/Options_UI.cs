@@ -1,0 +1,499 @@
+using TMPro;
+using UnityEngine;
+using UnityEngine.InputSystem;
+using UnityEngine.UI;
+using UnityEngine.Events;
+using System.Text.RegularExpressions;
+
+[System.Serializable]
+public class KeyBindings
+{
+    public string jumpKey;
+    public string moveLeftKey;
+    public string moveRightKey;
+    public string keepDownKey;
+
+    public string attackKey;
+    public string dashSkillKey;
+    public string swordThrowSkillKey;
+    public string crystalSkillKey;
+    public string blackholeSkillKey;
+    public string parrySkillKey;
+    public string flaskUseKey;
+
+    public string characterUIKey;
+    public string craftUIKey;
+    public string skillTreeUIKey;
+    public string enemyCollectionUIKey;
+    public string optionsUIKey;
+    public string inThrowModuelKey;
+
+    public KeyBindings()
+    {
+        jumpKey = "<Keyboard>/k";
+        moveLeftKey = "<Keyboard>/a";
+        moveRightKey = "<Keyboard>/d";
+        keepDownKey = "<Keyboard>/s";
+
+        attackKey = "<Keyboard>/j";
+        dashSkillKey = "<Keyboard>/l";
+        swordThrowSkillKey = "<Keyboard>/u";
+        crystalSkillKey = "<Keyboard>/e";
+        blackholeSkillKey = "<Keyboard>/r";
+        parrySkillKey = "<Keyboard>/n";
+        flaskUseKey = "<Keyboard>/1";
+
+        characterUIKey = "<Keyboard>/c";
+        craftUIKey = "<Keyboard>/v";
+        skillTreeUIKey = "<Keyboard>/b";
+        enemyCollectionUIKey = "<Keyboard>/z";
+        optionsUIKey = "<Keyboard>/x";
+        inThrowModuelKey = "<Keyboard>/leftCtrl";
+    }
+}
+
+public class Options_UI : MonoBehaviour, ISaveManager
+{
+    #region Input Action
+
+    private PlayerInput playerInput;
+    private PlayerInput uiInput;
+
+    public KeyBindings keyBindings;
+
+    [Header("Input Reference info")]
+    [SerializeField] private InputActionReference jumpActionRef;
+    [SerializeField] private InputActionReference moveLeftActionRef;
+    [SerializeField] private InputActionReference moveRightActionRef;
+    [SerializeField] private InputActionReference keepDownActionRef;
+    [SerializeField] private InputActionReference attackActionRef;
+    [Space]
+    [SerializeField] private InputActionReference dashSkillActionRef;
+    [SerializeField] private InputActionReference swordThrowSkillActionRef;
+    [SerializeField] private InputActionReference aimActionRef;
+    [SerializeField] private InputActionReference crystalSkillActionRef;
+    [SerializeField] private InputActionReference blackholeSkillActionRef;
+    [SerializeField] private InputActionReference parrySkillActionRef;
+    [Space]
+    [SerializeField] private InputActionReference flaskUseActionRef;
+    [Space]
+    [SerializeField] private InputActionReference characterUIActionRef;
+    [SerializeField] private InputActionReference craftUIActionRef;
+    [SerializeField] private InputActionReference skillTreeUIActionRef;
+    [SerializeField] private InputActionReference enemyCollectionUIActionRef;
+    [SerializeField] private InputActionReference optionsUIActionRef;
+    [Space]
+    [SerializeField] private InputActionReference inThrowModuleActionRef;
+
+
+    [Header("Button Text info")]
+    [SerializeField] private TextMeshProUGUI jumpActionText;
+    [SerializeField] private TextMeshProUGUI moveLeftActionText;
+    [SerializeField] private TextMeshProUGUI moveRightActionText;
+    [SerializeField] private TextMeshProUGUI keepDownActionText;
+    [SerializeField] private TextMeshProUGUI attackActionText;
+    [Space]
+    [SerializeField] private TextMeshProUGUI dashSkillActionText;
+    [SerializeField] private TextMeshProUGUI swordThrowSkillActionText;
+    [SerializeField] private TextMeshProUGUI crystalSkillActionText;
+    [SerializeField] private TextMeshProUGUI blackholeSkillActionText;
+    [SerializeField] private TextMeshProUGUI parrySkillActionText;
+    [Space]
+    [SerializeField] private TextMeshProUGUI flaskUseActionText;
+    [Space]
+    [SerializeField] private TextMeshProUGUI characterUIActionText;
+    [SerializeField] private TextMeshProUGUI craftUIActionText;
+    [SerializeField] private TextMeshProUGUI skillTreeUIActionText;
+    [SerializeField] private TextMeshProUGUI enemyCollectionUIActionText;
+    [SerializeField] private TextMeshProUGUI optionsUIActionText;
+    [Space]
+    [SerializeField] private TextMeshProUGUI inThrowModuleActionText;
+
+    string pattern = @"<[^>]+>/";
+
+    #endregion
+
+    [Header("Aiming info")]
+    public Toggle mouseToggle;
+    public bool mouseUse;
+    
+    [Header("Volume Slider info")]
+    public VolumeSlider_UI sfxSliderUI;
+    public VolumeSlider_UI bgmSliderUI;
+
+    [Header("Heal Bar info")]
+    public Toggle healthBarToggle;
+    public bool healthBarUse;
+
+    public System.Action updateSkillKeyMap;
+    public System.Action updateUIKeyMap;
+
+    private void Start()
+    {
+        mouseToggle.onValueChanged.AddListener(OnMouseToggleChanged);
+        healthBarToggle.onValueChanged.AddListener(OnHealthBarToggleChanged);
+    }
+
+    public void InitOptionUI()
+    {
+        playerInput = PlayerManager.instance.player.playerInput;
+        uiInput = UI.instance.uiInput;
+
+        jumpActionRef.action.ApplyBindingOverride(keyBindings.jumpKey);
+        jumpActionText.text = "[ " + Regex.Replace(keyBindings.jumpKey, pattern, "").ToUpper() + " ]";
+        moveLeftActionRef.action.ApplyBindingOverride(1, new InputBinding { overridePath = keyBindings.moveLeftKey});
+        moveLeftActionText.text = "[ " + Regex.Replace(keyBindings.moveLeftKey, pattern, "").ToUpper() + " ]";
+        moveRightActionRef.action.ApplyBindingOverride(2, new InputBinding { overridePath = keyBindings.moveRightKey});
+        moveRightActionText.text = "[ " + Regex.Replace(keyBindings.moveRightKey, pattern, "").ToUpper() + " ]";
+        keepDownActionRef.action.ApplyBindingOverride(keyBindings.keepDownKey);
+        keepDownActionText.text = "[ " + Regex.Replace(keyBindings.keepDownKey, pattern, "").ToUpper() + " ]";
+        attackActionRef.action.ApplyBindingOverride(keyBindings.attackKey);
+        attackActionText.text = "[ " + Regex.Replace(keyBindings.attackKey, pattern, "").ToUpper() + " ]";
+
+        dashSkillActionRef.action.ApplyBindingOverride(keyBindings.dashSkillKey);
+        dashSkillActionText.text = "[ " + Regex.Replace(keyBindings.dashSkillKey, pattern, "").ToUpper() + " ]";
+        swordThrowSkillActionRef.action.ApplyBindingOverride(keyBindings.swordThrowSkillKey);
+        swordThrowSkillActionText.text = "[ " + Regex.Replace(keyBindings.swordThrowSkillKey, pattern, "").ToUpper() + " ]";
+        aimActionRef.action.ApplyBindingOverride(keyBindings.swordThrowSkillKey);
+        crystalSkillActionRef.action.ApplyBindingOverride(keyBindings.crystalSkillKey);
+        crystalSkillActionText.text = "[ " + Regex.Replace(keyBindings.crystalSkillKey, pattern, "").ToUpper() + " ]";
+        blackholeSkillActionRef.action.ApplyBindingOverride(keyBindings.blackholeSkillKey);
+        blackholeSkillActionText.text = "[ " + Regex.Replace(keyBindings.blackholeSkillKey, pattern, "").ToUpper() + " ]";
+        parrySkillActionRef.action.ApplyBindingOverride(keyBindings.parrySkillKey);
+        parrySkillActionText.text = "[ " + Regex.Replace(keyBindings.parrySkillKey, pattern, "").ToUpper() + " ]";
+        flaskUseActionRef.action.ApplyBindingOverride(keyBindings.flaskUseKey);
+        flaskUseActionText.text = "[ " + Regex.Replace(keyBindings.flaskUseKey, pattern, "").ToUpper() + " ]";
+
+        characterUIActionRef.action.ApplyBindingOverride(keyBindings.characterUIKey);
+        characterUIActionText.text = "[ " + Regex.Replace(keyBindings.characterUIKey, pattern, "").ToUpper() + " ]";
+        craftUIActionRef.action.ApplyBindingOverride(keyBindings.craftUIKey);
+        craftUIActionText.text = "[ " + Regex.Replace(keyBindings.craftUIKey, pattern, "").ToUpper() + " ]";
+        skillTreeUIActionRef.action.ApplyBindingOverride(keyBindings.skillTreeUIKey);
+        skillTreeUIActionText.text = "[ " + Regex.Replace(keyBindings.skillTreeUIKey, pattern, "").ToUpper() + " ]";
+        enemyCollectionUIActionRef.action.ApplyBindingOverride(keyBindings.enemyCollectionUIKey);
+        enemyCollectionUIActionText.text = "[ " + Regex.Replace(keyBindings.enemyCollectionUIKey, pattern, "").ToUpper() + " ]";
+        optionsUIActionRef.action.ApplyBindingOverride(keyBindings.optionsUIKey);
+        optionsUIActionText.text = "[ " + Regex.Replace(keyBindings.optionsUIKey, pattern, "").ToUpper() + " ]";
+
+        inThrowModuleActionRef.action.ApplyBindingOverride(keyBindings.inThrowModuelKey);
+        inThrowModuleActionText.text = "[ " + Regex.Replace(keyBindings.inThrowModuelKey, pattern, "").ToUpper() + " ]";
+    }
+
+
+    public void Rebinding(PlayerInput _playerInput, string _functionName, int _bindingIndex = 0)
+    {
+        InputActionReference tempRef = null;
+        TextMeshProUGUI tempText = null;
+        string tempString = "";
+
+        switch (_functionName)
+        {
+            case "Jump":
+                tempRef = jumpActionRef;
+                tempText = jumpActionText;
+                break;
+            case "Move Left":
+                tempRef = moveLeftActionRef;
+                tempText = moveLeftActionText;
+                break;
+            case "Move Right":
+                tempRef = moveRightActionRef;
+                tempText = moveRightActionText;
+                break;
+            case "Keep Down":
+                tempRef = keepDownActionRef;
+                tempText = keepDownActionText;
+                break;
+            case "Attack":
+                tempRef = attackActionRef;
+                tempText = attackActionText;
+                break;
+
+            case "Dash Skill":
+                tempRef = dashSkillActionRef;
+                tempText = dashSkillActionText;
+                break;
+            case "Sword Throw Skill":
+                tempRef = swordThrowSkillActionRef;
+                tempText = swordThrowSkillActionText;
+                break;
+            case "Crystal Skill":
+                tempRef = crystalSkillActionRef;
+                tempText = crystalSkillActionText;
+                break;
+            case "Blackhole Skill":
+                tempRef = blackholeSkillActionRef;
+                tempText = blackholeSkillActionText;
+                break;
+            case "Parry Skill":
+                tempRef = parrySkillActionRef;
+                tempText = parrySkillActionText;
+                break;
+            case "Flask Use":
+                tempRef = flaskUseActionRef;
+                tempText = flaskUseActionText;
+                break;
+
+            case "Character UI":
+                tempRef = characterUIActionRef;
+                tempText = characterUIActionText;
+                break;
+            case "Craft UI":
+                tempRef = craftUIActionRef;
+                tempText = craftUIActionText;
+                break;
+            case "Skill Tree UI":
+                tempRef = skillTreeUIActionRef;
+                tempText = skillTreeUIActionText;
+                break;
+            case "Enemy Collection UI":
+                tempRef = enemyCollectionUIActionRef;
+                tempText = enemyCollectionUIActionText;
+                break;
+            case "Options UI":
+                tempRef = optionsUIActionRef;
+                tempText = optionsUIActionText;
+                break;
+
+            case "In Throw Module":
+                tempRef = inThrowModuleActionRef;
+                tempText = inThrowModuleActionText;
+                break;
+        }
+
+        string originKeyPath = tempRef.action.bindings[_bindingIndex].effectivePath;
+
+        _playerInput.SwitchCurrentActionMap("Rebinding");
+        tempText.text = "Waiting...";
+        tempRef.action.Disable();
+        tempRef.action.PerformInteractiveRebinding()
+            .WithTargetBinding(_bindingIndex)
+            .OnMatchWaitForAnother(.1f)
+            .WithCancelingThrough("<Keyboard>/escape")
+            .OnComplete(operation =>
+        {
+            tempString = operation.action.bindings[_bindingIndex].effectivePath;
+            // ---------- Comparison ----------
+            if (IsInputKeyAreadyExists(tempString))
+            {
+                operation.Dispose();
+                _playerInput.SwitchCurrentActionMap("Control");
+                tempRef.action.Enable();
+                tempRef.action.ApplyBindingOverride(originKeyPath);
+                tempText.text = "[ " + Regex.Replace(originKeyPath, pattern, "").ToUpper() + " ]";
+            }
+            // ---------- Updating ----------
+            else
+            {
+                tempText.text = "[ " + Regex.Replace(tempString, pattern, "").ToUpper() + " ]";
+                operation.Dispose();
+                _playerInput.SwitchCurrentActionMap("Control");
+                tempRef.action.Enable();
+                UpdateKeyBindings(_functionName, tempString);
+            }
+        })
+            .OnCancel(operation =>
+        {
+            tempString = operation.action.bindings[_bindingIndex].effectivePath;
+            tempText.text = "[ " + Regex.Replace(tempString, pattern, "").ToUpper() + " ]";
+            operation.Dispose();
+            _playerInput.SwitchCurrentActionMap("Control");
+            _playerInput.currentActionMap.Enable();
+            UpdateKeyBindings(_functionName, tempString);
+        })
+            .Start();
+    }
+
+    private void UpdateKeyBindings(string _functionName, string tempString)
+    {
+        switch (_functionName)
+        {
+            case "Jump":
+                keyBindings.jumpKey = tempString;
+                break;
+            case "Move Left":
+                keyBindings.moveLeftKey = tempString;
+                break;
+            case "Move Right":
+                keyBindings.moveRightKey = tempString;
+                break;
+            case "Keep Down":
+                keyBindings.keepDownKey = tempString;
+                break;
+            case "Attack":
+                keyBindings.attackKey = tempString;
+                break;
+
+            case "Dash Skill":
+                keyBindings.dashSkillKey = tempString;
+                UpdateInGameUISkillKeyText();
+                break;
+            case "Sword Throw Skill":
+                keyBindings.swordThrowSkillKey = tempString;
+                UpdateInGameUISkillKeyText();
+                break;
+            case "Crystal Skill":
+                keyBindings.crystalSkillKey = tempString;
+                UpdateInGameUISkillKeyText();
+                break;
+            case "Blackhole Skill":
+                keyBindings.blackholeSkillKey = tempString;
+                UpdateInGameUISkillKeyText();
+                break;
+            case "Parry Skill":
+                keyBindings.parrySkillKey = tempString;
+                UpdateInGameUISkillKeyText();
+                break;
+            case "Flask Use":
+                keyBindings.flaskUseKey = tempString;
+                UpdateInGameUISkillKeyText();
+                break;
+
+            case "Character UI":
+                keyBindings.characterUIKey = tempString;
+                UpdateInGameUIUIKeyText();
+                break;
+            case "Craft UI":
+                keyBindings.craftUIKey = tempString;
+                UpdateInGameUIUIKeyText();
+                break;
+            case "Skill Tree UI":
+                keyBindings.skillTreeUIKey = tempString;
+                UpdateInGameUIUIKeyText();
+                break;
+            case "Enemy Collection UI":
+                keyBindings.enemyCollectionUIKey = tempString;
+                UpdateInGameUIUIKeyText();
+                break;
+            case "Options UI":
+                keyBindings.optionsUIKey = tempString;
+                UpdateInGameUIUIKeyText();
+                break;
+
+            case "In Throw Module":
+                keyBindings.inThrowModuelKey = tempString;
+                break;
+        }
+    }
+
+    private void UpdateInGameUISkillKeyText()
+    {
+        if (updateSkillKeyMap != null)
+            updateSkillKeyMap();
+    }
+
+    private void UpdateInGameUIUIKeyText()
+    {
+        if (updateUIKeyMap != null)
+            updateUIKeyMap();
+    }
+
+    public void JumpRebinding() => Rebinding(playerInput, "Jump", 0);
+    public void MoveLeftRebinding() => Rebinding(playerInput, "Move Left", 1);
+    public void MoveRightRebinding() => Rebinding(playerInput, "Move Right", 2);
+    public void KeepDownRebinding() => Rebinding(playerInput, "Keep Down", 0);
+    public void AttackRebinding() => Rebinding(playerInput, "Attack", 0);
+
+    public void DashSkillRebinding() => Rebinding(playerInput, "Dash Skill", 0);
+    public void SwordThrowSkillRebinding()
+    {
+        Rebinding(playerInput, "Sword Throw Skill", 0);
+        aimActionRef.action.ApplyBindingOverride(keyBindings.swordThrowSkillKey);
+    }
+    public void CrystalSkillRebinding() => Rebinding(playerInput, "Crystal Skill", 0);
+    public void BlackholeSkillRebinding() => Rebinding(playerInput, "Blackhole Skill", 0);
+    public void ParrySkillRebinding() => Rebinding(playerInput, "Parry Skill", 0);
+    public void FlaskUseRebinding() => Rebinding(playerInput, "Flask Use", 0);
+
+    public void CharacterUIRebinding() => Rebinding(uiInput, "Character UI", 0);
+    public void CraftUIRebinding() => Rebinding(uiInput, "Craft UI", 0);
+    public void SkillTreeUIRebinding() => Rebinding(uiInput, "Skill Tree UI", 0);
+    public void EnemyCollectionUIRebinding() => Rebinding(uiInput, "Enemy Collection UI", 0);
+    public void OptionsUIRebinding() => Rebinding(uiInput, "Options UI", 0);
+
+    public void InThrowModuleRebinding() => Rebinding(uiInput, "In Throw Module", 0);
+
+
+    public void OnMouseToggleChanged(bool isOn)
+    {
+        mouseUse = isOn;
+    }
+
+    public bool IsInputKeyAreadyExists(string _inputKey)
+    {
+        if( _inputKey == keyBindings.jumpKey
+            || _inputKey == keyBindings.moveLeftKey
+            || _inputKey == keyBindings.moveRightKey
+            || _inputKey == keyBindings.keepDownKey
+
+            || _inputKey == keyBindings.attackKey
+            || _inputKey == keyBindings.dashSkillKey
+            || _inputKey == keyBindings.swordThrowSkillKey
+            || _inputKey == keyBindings.crystalSkillKey
+            || _inputKey == keyBindings.blackholeSkillKey
+            || _inputKey == keyBindings.parrySkillKey
+            || _inputKey == keyBindings.flaskUseKey
+
+            || _inputKey == keyBindings.characterUIKey
+            || _inputKey == keyBindings.craftUIKey
+            || _inputKey == keyBindings.skillTreeUIKey
+            || _inputKey == keyBindings.enemyCollectionUIKey
+            || _inputKey == keyBindings.optionsUIKey
+            || _inputKey == keyBindings.inThrowModuelKey)
+        {
+            return true;
+        }
+        else
+        {
+            return false;
+        }
+    }
+
+    public void OnHealthBarToggleChanged(bool isOn)
+    {
+        healthBarUse = isOn;
+        if (isOn)
+        {
+            if (PlayerManager.instance.player.isKilling) return;
+            PlayerManager.instance.player.ShowPlayerHealthBar();
+        }
+        else
+        {
+            PlayerManager.instance.player.HidePlayerHealthBar();
+        }
+    }
+
+    #region ISaveManager
+    public void LoadData(GameData _data)
+    {
+        keyBindings = _data.keyBindings;
+
+        mouseToggle.isOn = _data.mouseUse;
+        mouseUse = _data.mouseUse;
+
+        healthBarToggle.isOn = _data.healBarUse;
+        healthBarUse = _data.healBarUse;
+
+        sfxSliderUI.slider.value = _data.sfxVolume;
+        sfxSliderUI.SetMixerParameter(sfxSliderUI.slider.value);
+        bgmSliderUI.slider.value = _data.bgmVolume;
+        bgmSliderUI.SetMixerParameter(bgmSliderUI.slider.value);
+    }
+
+    public void SaveData(ref GameData _data)
+    {
+        _data.keyBindings = keyBindings;
+        _data.mouseUse = mouseUse;
+        _data.healBarUse = healthBarUse;
+        _data.sfxVolume = sfxSliderUI.slider.value;
+        _data.bgmVolume = bgmSliderUI.slider.value;
+    }
+    #endregion
+
+    public void SaveTheGame()
+    {
+        UI.instance.ContinueGame();
+        SaveManager.instance.SaveGame();
+        UnityEngine.SceneManagement.SceneManager.LoadScene("Main Menu");
+    }
+}
