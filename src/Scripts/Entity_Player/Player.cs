@@ -298,7 +298,7 @@ public class Player : Entity
 
         if (ctx.performed)
         {
-            if (skill.dash.dashType == Dash_Skill_Controller.DashType.DashLock)
+            if (skill.dash.dashType == DashType.None)
                 return;
 
             if (isWalled || isKeepDown || isSteppedX)

@@ -5,6 +5,7 @@ public class AudioManager : MonoBehaviour
 {
     // 单例
     public static AudioManager instance;
+    public static class SFXSoundName { public const int DropItem = 30; }
 
     [SerializeField] private float sfxMinDistance;
 

@@ -279,7 +279,7 @@ public class Options_UI : MonoBehaviour, ISaveManager
                 operation.Dispose();
                 _playerInput.SwitchCurrentActionMap("Control");
                 tempRef.action.Enable();
-                tempRef.action.ApplyBindingOverride(originKeyPath);
+                tempRef.action.ApplyBindingOverride(_bindingIndex, new InputBinding { overridePath = originKeyPath });
                 tempText.text = "[ " + Regex.Replace(originKeyPath, pattern, "").ToUpper() + " ]";
             }
             // ---------- Updating ----------

@@ -441,7 +441,7 @@ public class CharacterStats : MonoBehaviour
         if (isFired)
         {
             isFired = false;
-            restThunderedDurationLeft = -0.5f;
+            restFiredDurationLeft = -0.5f;
         }
 
         outFired?.Invoke();

@@ -17,6 +17,7 @@ public class PlayerStats : CharacterStats
 
     protected override void Awake()
     {
+        base.Awake();
         player = PlayerManager.instance.player;
 
         playerDropSystem = GetComponent<PlayerItemDrop>();

@@ -148,7 +148,7 @@ public class Tressis : Enemy
         skillOneWaitSoundPitch = skillOneWaitSound.pitch;
         skillOneReleaseSoundPitch = skillOneReleaseSound.pitch;
         skillTwoSoundPitch = skillTwoSound.pitch;
-        flowerHitPlayerSoundPitch = hitPlayerSound.pitch;
+        flowerHitPlayerSoundPitch = flowerHitPlayerSound.pitch;
         hitTheresaSoundPitch = hitTheresaSound.pitch;
 
     }

@@ -51,7 +51,7 @@ public class PlayerCounterAttackState : PlayerState
 
                     player.anim.SetBool("SuccesfulCounterAttack", true);
 
-                    player.playerStats.ConductControlAndDamage(e.stats, player.skill.parry.damageKind, player.playerStats.counterRate);
+                    player.playerStats.ConductControlAndDamage(e.stats, player.skill.parry.damageKind, player.playerStats.counterRate, DamageType.Regular);
 
                     player.PlayHitSomethingSound(e.GetWasHitSound());
                 }

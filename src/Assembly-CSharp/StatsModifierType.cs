@@ -1,0 +1,4 @@
+public enum StatsModifierType
+{
+    SwordFlyBuff = 35
+}

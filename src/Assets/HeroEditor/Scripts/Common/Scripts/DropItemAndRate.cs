@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class DropItemAndRate
+{
+    public ItemData itemData;
+    public float dropRate;
+}

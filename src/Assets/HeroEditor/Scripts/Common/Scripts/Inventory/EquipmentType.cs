@@ -1,0 +1,7 @@
+public enum EquipmentType
+{
+    Weapon,
+    Armor,
+    Amulet,
+    Flask
+}

@@ -1,0 +1,6 @@
+public enum DamageKind
+{
+    Physics,
+    Magic,
+    Truth
+}

@@ -1,0 +1,10 @@
+public enum DamageType
+{
+    None,
+    Regular,
+    Past,
+    SwordFly,
+    Frozen,
+    Thunder,
+    Fired
+}

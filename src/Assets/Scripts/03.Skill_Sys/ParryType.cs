@@ -1,0 +1,7 @@
+public enum ParryType
+{
+    None,
+    Wooden,
+    Durable,
+    Royal
+}

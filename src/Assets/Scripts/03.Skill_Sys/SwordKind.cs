@@ -1,0 +1,7 @@
+public enum SwordKind
+{
+    None,
+    WoodSword,
+    IronSword,
+    SteelSword
+}

@@ -1,0 +1,8 @@
+public enum SwordType
+{
+    None,
+    Regular,
+    BounceSword,
+    LightingSword,
+    InfSword
+}

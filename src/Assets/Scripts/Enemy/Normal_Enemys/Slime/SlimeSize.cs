@@ -1,0 +1,6 @@
+public enum SlimeSize
+{
+    Small,
+    Medium,
+    Large
+}

@@ -1,0 +1,5 @@
+public enum BlackholeType
+{
+    None,
+    Blackhole
+}

@@ -1,0 +1,6 @@
+public enum CloneOriginal
+{
+    Null,
+    PlayerDash,
+    PlayerBlackhole
+}

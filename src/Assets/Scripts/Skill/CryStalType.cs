@@ -1,0 +1,7 @@
+public enum CryStalType
+{
+    None,
+    CrystalOre,
+    PureCrystal,
+    AncientCrystal
+}

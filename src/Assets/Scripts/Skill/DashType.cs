@@ -1,0 +1,7 @@
+public enum DashType
+{
+    None,
+    Regular,
+    SwordTime,
+    Clone
+}

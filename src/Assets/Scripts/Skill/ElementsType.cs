@@ -1,0 +1,7 @@
+public enum ElementsType
+{
+    None,
+    Frozen,
+    Thundered,
+    Fired
+}

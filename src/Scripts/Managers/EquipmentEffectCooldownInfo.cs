@@ -1,0 +1,9 @@
+using System;
+
+[Serializable]
+public struct EquipmentEffectCooldownInfo
+{
+    public ItemDataEquipment equipment;
+    public ItemEffect itemEffect;
+    public float cooldown;
+}
