@@ -53,7 +53,7 @@ namespace UnityEngine
             s_Objects.Clear(); s_Behaviours.Clear(); s_Colliders.Clear(); s_Bodies.Clear(); s_StartQueue.Clear(); s_Pending.Clear();
             s_Destroys.Clear(); s_Coroutines.Clear(); s_Invokes.Clear(); s_Keys.Clear(); s_Contacts.Clear(); s_Ignored.Clear();
             s_Animators.Clear(); s_Audio.Clear(); s_Scenes.Clear(); s_Order.Clear();
-            s_Running = 0; s_Frame = 0; s_Time = 0; s_ActiveScene = ""; s_PendingScene = null;
+            s_Running = 0; s_Frame = 0; s_Time = 0; s_ActiveScene = ""; s_PendingScene = null; s_ShapeFrame = -1;
             Time.s_Delta = Time.s_Unscaled = Time.s_Time = 0; Time.s_Scale = 1;
             Random.s_Rng = new System.Random();
             Physics2D.s_Gravity = new Vector2(0, -9.81f);
@@ -131,7 +131,7 @@ namespace UnityEngine
         internal static void Register(GameObject go) => s_Objects.Add(go);
         internal static IEnumerable<GameObject> SceneObjects()
         {
-            foreach (var go in s_Objects.ToArray()) if (!go.m_Destroyed && !IsAsset(go)) yield return go;
+            for (int i = 0; i < s_Objects.Count; i++) { var go = s_Objects[i]; if (!go.m_Destroyed && !IsAsset(go)) yield return go; }
         }
         internal static IEnumerable<Object> FindAll(Type t, bool includeInactive)
         {
@@ -185,7 +185,7 @@ namespace UnityEngine
                 int i = s_Behaviours.BinarySearch(mb, Comparer<MonoBehaviour>.Create(Compare));
                 s_Behaviours.Insert(i < 0 ? ~i : i, mb);
             }
-            else if (c is Collider2D col) s_Colliders.Add(col);
+            else if (c is Collider2D col) { s_Colliders.Add(col); s_PhysicsDirty = true; }
             else if (c is Rigidbody2D rb) s_Bodies.Add(rb);
             return c;
         }
@@ -207,6 +207,7 @@ namespace UnityEngine
         internal static void SetActive(GameObject go, bool value)
         {
             if (go.m_ActiveSelf == value) return;
+            s_PhysicsDirty = true;
             bool was = go.activeInHierarchy;
             go.m_ActiveSelf = value;
             ActivityChanged(go, was);
@@ -261,6 +262,7 @@ namespace UnityEngine
         {
             if (b.m_Enabled == value) return;
             b.m_Enabled = value;
+            s_PhysicsDirty |= b is Collider2D;
             if (b.m_Destroyed || IsAsset(b.m_GameObject)) return;
             if (value && !b.m_OnEnabled && b.m_GameObject.activeInHierarchy && (!(b is MonoBehaviour mb) || mb.m_Awoken)) EnableNow(b, true);
             else if (!value && b.m_OnEnabled) EnableNow(b, false);
@@ -297,7 +299,11 @@ namespace UnityEngine
         {
             var m = FindMethod(target.GetType(), name, arg != null);
             if (m == null) return false;
-            try { m.Invoke(target, m.GetParameters().Length == 1 ? new[] { arg } : null); }
+            try
+            {
+                var r = m.Invoke(target, m.GetParameters().Length == 1 ? new[] { arg } : null);
+                if (r is IEnumerator e && target is MonoBehaviour mb) StartCoroutine(mb, e);
+            }
             catch (TargetInvocationException e) { Report(target, name, e.InnerException); }
             catch (Exception e) { Report(target, name, e); }
             return true;
@@ -688,12 +694,25 @@ namespace UnityEngine
             if (dt <= 0) return;
             var live = LiveColliders();
             var bodyOf = new Dictionary<Collider2D, Rigidbody2D>();
-            var statics = new List<(Collider2D, Shape)>();
+            var own = new Dictionary<Rigidbody2D, List<Collider2D>>();
+            var statics = new List<(Collider2D c, Shape s)>();
+            var grid = new Dictionary<int, List<int>>();
             foreach (var c in live)
             {
                 var rb = BodyOf(c);
                 bodyOf[c] = rb;
-                if (rb == null && !c.m_IsTrigger) statics.Add((c, ShapeOf(c)));
+                if (c.m_IsTrigger) continue;
+                if (rb == null) statics.Add((c, ShapeOf(c)));
+                else { if (!own.TryGetValue(rb, out var l)) own[rb] = l = new List<Collider2D>(); l.Add(c); }
+            }
+            for (int k = 0; k < statics.Count; k++)
+            {
+                var sh = statics[k].s;
+                for (int x = Cell(sh.c.x - sh.h.x), x1 = Cell(sh.c.x + sh.h.x); x <= x1 && x - x1 < 4096; x++)
+                {
+                    if (!grid.TryGetValue(x, out var l)) grid[x] = l = new List<int>();
+                    l.Add(k);
+                }
             }
             s_Bodies.RemoveAll(b => b.m_Destroyed);
             foreach (var rb in s_Bodies.ToArray())
@@ -704,42 +723,65 @@ namespace UnityEngine
                 if (!rb.m_IsKinematic) rb.m_Velocity += Physics2D.s_Gravity * (rb.m_GravityScale * dt);
                 var t = go.m_Transform;
                 t.position = Vector3.Add(t.position, rb.m_Velocity * dt);
-                if (rb.m_IsKinematic) continue;
-                foreach (var c in live)
+                if (rb.m_IsKinematic || !own.TryGetValue(rb, out var cols)) continue;
+                foreach (var c in cols)
                 {
-                    if (c.m_IsTrigger || bodyOf[c] != rb) continue;
-                    foreach (var (s, ss) in statics)
-                    {
-                        if (s_Ignored.Contains(Key(c, s))) continue;
-                        var cs = ShapeOf(c);
-                        float ox = cs.h.x + ss.h.x - Math.Abs(cs.c.x - ss.c.x), oy = cs.h.y + ss.h.y - Math.Abs(cs.c.y - ss.c.y);
-                        if (ox <= 0 || oy <= 0) continue;
-                        var p = t.position;
-                        if (ox < oy)
-                        {
-                            float sign = cs.c.x < ss.c.x ? -1 : 1;
-                            p.x += sign * ox;
-                            if (rb.m_Velocity.x * sign < 0) rb.m_Velocity.x = 0;
-                        }
-                        else
-                        {
-                            float sign = cs.c.y < ss.c.y ? -1 : 1;
-                            p.y += sign * oy;
-                            if (rb.m_Velocity.y * sign < 0) rb.m_Velocity.y = 0;
-                        }
-                        t.position = p;
-                    }
+                    var cs = ShapeOf(c);
+                    for (int x = Cell(cs.c.x - cs.h.x), x1 = Cell(cs.c.x + cs.h.x); x <= x1 && x - x1 < 4096; x++)
+                        if (grid.TryGetValue(x, out var near))
+                            foreach (int k in near) PushOut(rb, c, ref cs, statics[k].c, statics[k].s);
                 }
             }
             Triggers(live, bodyOf);
+        }
+        static void PushOut(Rigidbody2D rb, Collider2D c, ref Shape cs, Collider2D s, Shape ss)
+        {
+            float ox = cs.h.x + ss.h.x - Math.Abs(cs.c.x - ss.c.x), oy = cs.h.y + ss.h.y - Math.Abs(cs.c.y - ss.c.y);
+            if (ox <= 0 || oy <= 0 || s_Ignored.Contains(Key(c, s))) return;
+            var t = rb.m_GameObject.m_Transform;
+            var p = t.position;
+            if (ox < oy)
+            {
+                float sign = cs.c.x < ss.c.x ? -1 : 1;
+                p.x += sign * ox;
+                if (rb.m_Velocity.x * sign < 0) rb.m_Velocity.x = 0;
+            }
+            else
+            {
+                float sign = cs.c.y < ss.c.y ? -1 : 1;
+                p.y += sign * oy;
+                if (rb.m_Velocity.y * sign < 0) rb.m_Velocity.y = 0;
+            }
+            t.position = p;
+            cs = ShapeOf(c);
+        }
+        static int Cell(float x) => (int)Math.Floor(x / 4);
+        // queries see the colliders where the last physics step left them (Unity's default without auto-sync)
+        static List<Collider2D> s_Live = new List<Collider2D>();
+        static Shape[] s_Shapes = new Shape[0];
+        static int s_ShapeFrame = -1;
+        internal static bool s_PhysicsDirty;
+        static void Snapshot(List<Collider2D> live, Shape[] shapes)
+        {
+            s_Live = live; s_Shapes = shapes; s_ShapeFrame = s_Frame; s_PhysicsDirty = false;
+        }
+        static void QueryWorld()
+        {
+            if (!Deferred && !s_PhysicsDirty && s_ShapeFrame == s_Frame) return;
+            var live = LiveColliders();
+            var sh = new Shape[live.Count];
+            for (int i = 0; i < sh.Length; i++) sh[i] = ShapeOf(live[i]);
+            Snapshot(live, sh);
         }
         static void Triggers(List<Collider2D> live, Dictionary<Collider2D, Rigidbody2D> bodyOf)
         {
             int n = live.Count;
             var sh = new Shape[n];
             var idx = new int[n];
-            for (int i = 0; i < n; i++) { sh[i] = ShapeOf(live[i]); idx[i] = i; }
-            Array.Sort(idx, (a, b) => (sh[a].c.x - sh[a].h.x).CompareTo(sh[b].c.x - sh[b].h.x));
+            var minX = new float[n];
+            for (int i = 0; i < n; i++) { sh[i] = ShapeOf(live[i]); idx[i] = i; minX[i] = sh[i].c.x - sh[i].h.x; }
+            Snapshot(live, sh);
+            Array.Sort(minX, idx);
             var now = new Dictionary<long, (Collider2D, Collider2D)>();
             for (int ii = 0; ii < n; ii++)
             {
@@ -747,8 +789,8 @@ namespace UnityEngine
                 float maxX = sh[i].c.x + sh[i].h.x;
                 for (int jj = ii + 1; jj < n; jj++)
                 {
+                    if (minX[jj] >= maxX) break;
                     int j = idx[jj];
-                    if (sh[j].c.x - sh[j].h.x >= maxX) break;
                     Collider2D a = live[i], b = live[j];
                     if (!a.m_IsTrigger && !b.m_IsTrigger) continue;
                     if (a.m_GameObject == (object)b.m_GameObject) continue;
@@ -776,16 +818,23 @@ namespace UnityEngine
                 foreach (var c in rb.m_GameObject.m_Components.ToArray()) if (c is MonoBehaviour mb && !mb.m_Destroyed) Send(mb, msg, other);
         }
 
+        static bool Usable(Collider2D c, int mask) => (mask & (1 << c.m_GameObject.m_Layer)) != 0 && c.m_Enabled && !c.m_Destroyed && c.m_GameObject.m_ActiveSelf;
+        static bool Near(Shape s, float x0, float y0, float x1, float y1) => s.c.x + s.h.x >= x0 && s.c.x - s.h.x <= x1 && s.c.y + s.h.y >= y0 && s.c.y - s.h.y <= y1;
         internal static RaycastHit2D Raycast(Vector2 o, Vector2 dir, float distance, int mask)
         {
             var d = dir.normalized;
             if (d.x == 0 && d.y == 0) return default;
             if (float.IsInfinity(distance)) distance = 1e6f;
+            QueryWorld();
             float best = float.MaxValue; Collider2D hit = null;
-            foreach (var c in LiveColliders())
+            float ex = o.x + d.x * distance, ey = o.y + d.y * distance;
+            float x0 = Math.Min(o.x, ex), x1 = Math.Max(o.x, ex), y0 = Math.Min(o.y, ey), y1 = Math.Max(o.y, ey);
+            for (int i = 0; i < s_Live.Count; i++)
             {
-                if ((mask & (1 << c.m_GameObject.m_Layer)) == 0) continue;
-                var s = ShapeOf(c);
+                var s = s_Shapes[i];
+                if (!Near(s, x0, y0, x1, y1)) continue;
+                var c = s_Live[i];
+                if (!Usable(c, mask)) continue;
                 float t = s.r >= 0 ? RayCircle(o, d, s) : RayBox(o, d, s, distance);
                 if (t >= 0 && t <= distance && t < best) { best = t; hit = c; }
             }
@@ -816,10 +865,11 @@ namespace UnityEngine
         }
         internal static Collider2D[] OverlapCircle(Vector2 p, float r, int mask)
         {
+            QueryWorld();
             var probe = new Shape { c = p, h = new Vector2(r, r), r = r };
             var l = new List<Collider2D>();
-            foreach (var c in LiveColliders())
-                if ((mask & (1 << c.m_GameObject.m_Layer)) != 0 && Overlap(probe, ShapeOf(c))) l.Add(c);
+            for (int i = 0; i < s_Live.Count; i++)
+                if (Near(s_Shapes[i], p.x - r, p.y - r, p.x + r, p.y + r) && Usable(s_Live[i], mask) && Overlap(probe, s_Shapes[i])) l.Add(s_Live[i]);
             return l.ToArray();
         }
         #endregion

@@ -106,8 +106,19 @@ namespace UnityEngine
             foreach (var c in m_Components) if (c is T t) return t;
             return default;
         }
+        public Component GetComponent(Type type)
+        {
+            foreach (var c in m_Components) if (type.IsInstanceOfType(c)) return c;
+            return null;
+        }
+        public T[] GetComponents<T>()
+        {
+            var l = new List<T>();
+            foreach (var c in m_Components) if (c is T t) l.Add(t);
+            return l.ToArray();
+        }
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
-        internal T GetComponentInChildren<T>(bool includeInactive)
+        public T GetComponentInChildren<T>(bool includeInactive)
         {
             var l = new List<T>();
             EngineHost.Collect(this, l, includeInactive, true);
@@ -122,9 +133,9 @@ namespace UnityEngine
         }
         internal T GetComponentInParent<T>()
         {
-            if (!activeInHierarchy) return default;
             for (var t = m_Transform; t != null; t = t.m_Parent)
             {
+                if (!t.m_GameObject.activeInHierarchy) continue;
                 var c = t.m_GameObject.GetComponent<T>();
                 if (c != null) return c;
             }
@@ -143,6 +154,7 @@ namespace UnityEngine
         public Transform transform => m_GameObject.m_Transform;
         public GameObject gameObject => m_GameObject;
         public T GetComponent<T>() => m_GameObject.GetComponent<T>();
+        public T[] GetComponents<T>() => m_GameObject.GetComponents<T>();
         public T GetComponentInChildren<T>() => m_GameObject.GetComponentInChildren<T>(false);
         public T GetComponentInChildren<T>(bool includeInactive) => m_GameObject.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>() => m_GameObject.GetComponentsInChildren<T>(false);
@@ -461,6 +473,8 @@ namespace UnityEngine
         public static float Log10(float f) => (float)Math.Log10(f);
         public static float Min(float a, float b) => a < b ? a : b;
         public static int Min(int a, int b) => a < b ? a : b;
+        public static float Max(float a, float b) => a > b ? a : b;
+        public static int Max(int a, int b) => a > b ? a : b;
         public static float Clamp(float value, float min, float max) => value < min ? min : value > max ? max : value;
         internal static float Clamp01(float v) => v < 0 ? 0 : v > 1 ? 1 : v;
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
@@ -695,13 +709,14 @@ namespace UnityEngine
     {
         [SerializeField] internal AudioClip m_Clip;
         [SerializeField] internal float m_Volume = 1, m_Pitch = 1;
-        [SerializeField] internal bool m_Loop;
+        [SerializeField] internal bool m_Loop, m_PlayOnAwake = true;
         internal bool m_Playing;
         internal float m_PlayTime;
         public AudioClip clip { get => m_Clip; set => m_Clip = value; }
         public float volume { get => m_Volume; set => m_Volume = Mathf.Clamp(value, 0, 1); }
         public float pitch { get => m_Pitch; set => m_Pitch = value; }
         public bool loop { get => m_Loop; set => m_Loop = value; }
+        public bool playOnAwake { get => m_PlayOnAwake; set => m_PlayOnAwake = value; }
         public bool isPlaying => m_Playing;
         public void Play()
         {
@@ -710,12 +725,13 @@ namespace UnityEngine
             EngineHost.s_Audio.Add(this);
         }
         public void Stop() { m_Playing = false; }
+        internal override void EngineEnable() { if (m_PlayOnAwake) Play(); }
         internal override void EngineDisable() => Stop();
     }
 
     public sealed class Animator : Behaviour
     {
-        // a clip's parameter: "Name" (bool while true, or trigger), "!Name" (once when the bool turns false), "Name=2" (once when the int is set to 2)
+        // a clip's parameter: "Name" (bool while true, or trigger), "!Name" (once when the bool turns false), "Name=2" (once when the int is set to 2), "" (entry state, on enable)
         [Serializable]
         internal class Clip
         {
@@ -738,7 +754,8 @@ namespace UnityEngine
         {
             var c = new Clip { param = parameter, length = length, loop = loop, events = events ?? new ClipEvent[0] };
             int eq = parameter.IndexOf('=');
-            if (parameter.StartsWith("!")) { c.kind = 1; c.param = parameter.Substring(1); }
+            if (parameter == "") c.kind = 3;
+            else if (parameter.StartsWith("!")) { c.kind = 1; c.param = parameter.Substring(1); }
             else if (eq > 0) { c.kind = 2; c.param = parameter.Substring(0, eq); c.value = int.Parse(parameter.Substring(eq + 1)); }
             m_Clips.Add(c);
         }
@@ -772,6 +789,7 @@ namespace UnityEngine
         {
             foreach (var c in m_Clips) if (c.kind == 0 && c.param == name) Play(c, true, true);
         }
+        internal override void EngineEnable() { foreach (var c in m_Clips) if (c.kind == 3) Play(c, true, false); }
         internal override void EngineDisable()
         {
             m_Bools.Clear(); m_Floats.Clear(); m_Ints.Clear();
@@ -787,6 +805,7 @@ namespace UnityEngine
         {
             ContractResolver = new UnityContractResolver(),
             ObjectCreationHandling = ObjectCreationHandling.Replace,
+            NullValueHandling = NullValueHandling.Ignore,
             ReferenceLoopHandling = ReferenceLoopHandling.Ignore,
         };
         public static string ToJson(object obj) => ToJson(obj, false);

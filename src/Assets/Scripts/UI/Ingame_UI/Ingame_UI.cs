@@ -236,7 +236,7 @@ public class InGame_UI : MonoBehaviour
                     bossStats[i] = boss.GetComponent<EnemyStats>();
                     bossStats[i].enemy.bossHealthBar = bossHealth_UI[i];
 
-                    bossHealth_UI[i].GetComponentInChildren<TextMeshProUGUI>().text = bossStats[i].enemy.enemyName;
+                    bossHealth_UI[i].GetComponentInChildren<TextMeshProUGUI>(true).text = bossStats[i].enemy.enemyName;
                     bossHealth_UI[i].SetActive(true);
 
                     bossStats[i].onHealthIncreased += () => IncreaseBossHealthUI(i);

@@ -62,7 +62,7 @@ public class GoodsWindow_UI : MonoBehaviour
 
   public void BuyGoods()
   {
-    TextMeshProUGUI textOfMessage = buyMessage.GetComponentInChildren<TextMeshProUGUI>();
+    TextMeshProUGUI textOfMessage = buyMessage.GetComponentInChildren<TextMeshProUGUI>(true);
 
     if (PlayerManager.instance.HaveEnoughSoul(itemData.itemCost))
     {
