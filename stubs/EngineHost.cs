@@ -12,6 +12,7 @@ namespace UnityEngine
 {
     public enum PointerKind { Down, Up, Click, Enter, Exit }
 
+    [Serializable]
     public struct ClipEvent
     {
         public float time;
@@ -488,7 +489,7 @@ namespace UnityEngine
             mb.m_Coroutines.Add(co);
             s_Coroutines.Add(co);
             Advance(co);
-            return co;
+            return co.m_Done ? null : co;   // Unity hands back null for a coroutine that ended in its first run
         }
         static void Advance(Coroutine co)
         {
@@ -724,12 +725,19 @@ namespace UnityEngine
                 var t = go.m_Transform;
                 t.position = Vector3.Add(t.position, rb.m_Velocity * dt);
                 if (rb.m_IsKinematic || !own.TryGetValue(rb, out var cols)) continue;
+                s_Rested = false;
                 foreach (var c in cols)
                 {
                     var cs = ShapeOf(c);
                     for (int x = Cell(cs.c.x - cs.h.x), x1 = Cell(cs.c.x + cs.h.x); x <= x1 && x - x1 < 4096; x++)
                         if (grid.TryGetValue(x, out var near))
                             foreach (int k in near) PushOut(rb, c, ref cs, statics[k].c, statics[k].s);
+                }
+                if (s_Rested)
+                {
+                    // friction with the ground (Unity's default material, 0.4) slows a resting body's sideways motion
+                    float f = 0.4f * Math.Abs(Physics2D.s_Gravity.y) * rb.m_GravityScale * dt;
+                    rb.m_Velocity.x = Math.Abs(rb.m_Velocity.x) <= f ? 0 : rb.m_Velocity.x - Math.Sign(rb.m_Velocity.x) * f;
                 }
             }
             Triggers(live, bodyOf);
@@ -751,10 +759,12 @@ namespace UnityEngine
                 float sign = cs.c.y < ss.c.y ? -1 : 1;
                 p.y += sign * oy;
                 if (rb.m_Velocity.y * sign < 0) rb.m_Velocity.y = 0;
+                s_Rested |= sign > 0;
             }
             t.position = p;
             cs = ShapeOf(c);
         }
+        static bool s_Rested;
         static int Cell(float x) => (int)Math.Floor(x / 4);
         // queries see the colliders where the last physics step left them (Unity's default without auto-sync)
         static List<Collider2D> s_Live = new List<Collider2D>();

@@ -88,7 +88,8 @@ public class UI : MonoBehaviour
 
     private void SwitchWithKeyTo(GameObject _menu)
     {
-        if (UILock)
+        // a dead player keeps the options, whose save brings the revival at a candle
+        if (UILock && (_menu != optionsUI.gameObject || !PlayerManager.instance.player.playerStats.isDead))
             return;
 
         if (_menu.activeSelf)

@@ -1,0 +1,338 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+// The normal enemies of "Whispering Meadows" and the player's death, played from the main menu with the keys.
+public class EnemyTests : IDisposable
+{
+    readonly string dir = Path.Combine(Path.GetTempPath(), "enemies-" + Guid.NewGuid().ToString("N"));
+    Game game;
+
+    public void Dispose()
+    {
+        if (Directory.Exists(dir)) Directory.Delete(dir, true);
+    }
+
+    #region Playing
+    void NewGame()
+    {
+        game = new Game(dir);
+        game.Run("click Canvas/MainMenu/StartGame/Button");
+        game.Run("click Canvas/MainMenu/Archives/Slot1");
+        game.Wait(3);
+    }
+
+    static Player Player => Object.FindObjectsOfType<Player>().FirstOrDefault();
+    static float X => Player.transform.position.x;
+    static int Health => Player.stats.currentHealth;
+    static int Souls => PlayerManager.instance.soulAmount;
+    static T Enemy<T>() where T : Enemy => Object.FindObjectsOfType<T>().FirstOrDefault();
+    static string State(Enemy _enemy) => _enemy.stateMachine.currentState.GetType().Name;
+
+    bool Until(Func<bool> _condition, float _seconds)
+    {
+        for (int i = 0; i < _seconds * 60 && !_condition(); i++) game.Wait(Game.FrameTime);
+        return _condition();
+    }
+
+    // the pit between the two grounds, read from the level
+    float PitLeft => Edge("World/Ground", 1);
+    float PitRight => Edge("World/Ground2", -1);
+    float Edge(string _path, float _side)
+    {
+        var ground = game.Find(_path);
+        return ground.transform.position.x + _side * ground.GetComponent<BoxCollider2D>().size.x / 2;
+    }
+
+    // the move key held, jumping twice over the pit
+    void WalkTo(float _x) => WalkTo(() => _x);
+
+    void WalkTo(Func<float> _target, Func<bool> _stop = null)
+    {
+        float x = _target(), dir = Math.Sign(x - X), edge = dir > 0 ? PitLeft : PitRight;
+        string key = dir > 0 ? "d" : "a";
+        bool jumped = false;
+        game.Run("press " + key);
+        for (int i = 0; i < 60 * 40 && (x - X) * dir > 0.3f && (_stop == null || !_stop()); i++, x = _target())
+        {
+            if (!jumped && Player.isGrounded && (edge - X) * dir > 0 && (edge - X) * dir < 1.2f && (x - edge) * dir > 0)
+            {
+                game.Run("tap k");
+                jumped = true;
+            }
+            else if (jumped && !Player.isGrounded && Player.rb.velocity.y < 1 && Player.jumpRestTimes > 0)
+                game.Run("tap k");
+            else
+                game.Wait(Game.FrameTime);
+            if (jumped && Player.isGrounded && (X - edge) * dir > 0) jumped = false;
+        }
+        game.Run("release " + key);
+    }
+
+    // walks into the enemy's sight, a few steps in front of it, striking it if it still does not notice
+    void Engage(Enemy _enemy)
+    {
+        WalkTo(() => _enemy.transform.position.x + _enemy.facingRight * 5, () => _enemy.isInAggro);
+        if (!Until(() => _enemy.isInAggro, 1)) Fight(() => _enemy, () => _enemy.isInAggro, 10);
+    }
+
+    // faces the enemy, steps into reach and swings until the condition holds
+    bool Fight(Func<Enemy> _target, Func<bool> _done, float _seconds = 30)
+    {
+        for (int i = 0; i < _seconds * 10 && !_done(); i++)
+        {
+            var enemy = _target();
+            if (enemy == null) break;
+            float dx = enemy.transform.position.x - X;
+            string toward = dx > 0 ? "d" : "a";
+            if (dx * Player.facingRight < 0) game.Run("hold " + toward + " 0.1");
+            else if (Mathf.Abs(dx) > 1.7f) game.Run("hold " + toward + " " + Mathf.Clamp((Mathf.Abs(dx) - 1.2f) / 7, 0.05f, 0.5f).ToString(System.Globalization.CultureInfo.InvariantCulture));
+            else game.Run("tap j");
+            game.Wait(0.07f);
+        }
+        return _done();
+    }
+
+    static bool Dead(Enemy _enemy) => _enemy == null || _enemy.stats.isDead;
+    static GameObject Dropped(string _item) => Object.FindObjectsOfType<ItemObject>().Select(i => i.gameObject).FirstOrDefault(g => g.name == "Item Object-" + _item);
+    #endregion
+
+    [Fact]
+    public void Skeleton_patrols_detects_chases_and_hits_the_player()
+    {
+        NewGame();
+        var skeleton = Enemy<Skeleton>();
+        float start = skeleton.transform.position.x;
+        Assert.Equal("SkeletonIdleState", State(skeleton));
+        Assert.True(Until(() => State(skeleton) == "SkeletonMoveState", 6));
+        Assert.True(Until(() => Mathf.Abs(skeleton.transform.position.x - start) > 2, 3));
+
+        Engage(skeleton);
+        Assert.True(skeleton.isInAggro);
+        float away = skeleton.transform.position.x + (X > skeleton.transform.position.x ? 6 : -6);
+        WalkTo(away);
+        Assert.True(Until(() => State(skeleton) == "SkeletonBattleMoveState", 3));
+        Assert.True(Until(() => Mathf.Abs(skeleton.transform.position.x - X) < 2.5f, 5));
+        Assert.True(Until(() => State(skeleton) == "SkeletonBattleAttackState", 5));
+        Assert.True(Until(() => skeleton.hitPlayer, 3));
+        Assert.True(Health <= 440);   // (80 - 20 defense) a hit
+    }
+
+    [Fact]
+    public void Skeleton_takes_the_combo_dies_fades_out_drops_and_pays_its_souls()
+    {
+        NewGame();
+        var skeleton = Enemy<Skeleton>();
+        Engage(skeleton);
+        Assert.True(Fight(() => skeleton, () => skeleton.stats.currentHealth < 300, 15));
+        Assert.StartsWith("SkeletonBattle", State(skeleton));   // a hit turns it on the player
+        Assert.True(Fight(() => skeleton, () => Dead(skeleton)));
+        Assert.Equal("SkeletonDeadState", State(skeleton));
+        Assert.Equal(50, Souls);
+        Assert.Equal(LayerMask.NameToLayer("UnableSelect"), skeleton.gameObject.layer);
+        Assert.NotNull(Dropped("Bone"));
+        Assert.True(Until(() => skeleton.spriteRenderer.color.a < 0.5f, 2));
+        Assert.True(Until(() => skeleton == null, 3));
+        Assert.DoesNotContain("enemy Skeleton", game.Show());
+    }
+
+    [Fact]
+    public void Skeleton_is_countered_stunned_and_recovers()
+    {
+        NewGame();
+        WalkTo(23);   // the gril's souls pay for the parry
+        var gril = Enemy<Gril>();
+        Assert.True(Fight(() => gril, () => Dead(gril)));
+        Assert.Equal(50, Souls);
+        game.Run("tap b");
+        game.Run("click Canvas/SkillTree/WoodenParry");
+        game.Run("tap b");
+        Assert.Equal(ParryType.Wooden, SkillManager.instance.parry.parryType);
+        Assert.True(Until(() => SkillManager.instance.parry.SkillReady(), 4));
+
+        var skeleton = Enemy<Skeleton>();
+        Engage(skeleton);
+        var window = game.Find("World/Skeleton/EnemyLevel/CounterWindow");
+        Assert.True(Until(() => window.activeSelf, 20));
+        if ((skeleton.transform.position.x - X) * Player.facingRight < 0) game.Run("hold " + (skeleton.transform.position.x > X ? "d" : "a") + " 0.1");
+        int health = Health;
+        game.Run("tap n");
+        Assert.True(Until(() => State(skeleton) == "SkeletonStunState", 0.5f));
+        Assert.Equal(health, Health);
+        Assert.True(skeleton.stats.currentHealth < 300);
+        Assert.False(window.activeSelf);
+
+        game.Wait(1.4f);
+        Assert.Equal("SkeletonStunState", State(skeleton));
+        Assert.True(Until(() => State(skeleton) != "SkeletonStunState", 0.3f));
+        Assert.True(skeleton.busyForStunReturn);
+        Assert.True(Until(() => !skeleton.busyForStunReturn, 0.6f));
+    }
+
+    [Fact]
+    public void An_enemy_out_of_sight_leaves_aggro_when_its_timer_runs_out()
+    {
+        NewGame();
+        var skeleton = Enemy<Skeleton>();
+        Engage(skeleton);
+        WalkTo(PitLeft - 6);   // over the pit, out of its sight
+        Assert.False(skeleton.detectedPlayer);
+        Assert.True(skeleton.isInAggro);
+        Assert.InRange(skeleton.aggroStateTimer, 0.5f, 8);
+        game.Wait(0.5f);
+        Assert.True(skeleton.isInAggro);
+        Assert.True(Until(() => !skeleton.isInAggro, 8));
+        Assert.Equal("SkeletonIdleState", State(skeleton));
+        Assert.False(skeleton.detectedPlayer);
+    }
+
+    [Fact]
+    public void Gril_walks_and_turns_and_dies_to_the_combo_paying_its_souls()
+    {
+        NewGame();
+        var gril = Enemy<Gril>();
+        float facing = gril.facingRight;
+        Assert.Equal("GrilMoveState", State(gril));
+        Assert.True(Until(() => gril.facingRight != facing, 6));
+        WalkTo(23);
+        Assert.True(Fight(() => gril, () => Dead(gril)));
+        Assert.Equal(50, Souls);
+        Assert.NotNull(Dropped("Wild Flower"));
+    }
+
+    [Fact]
+    public void Large_slime_splits_into_medium_then_small_slimes()
+    {
+        NewGame();
+        WalkTo(50);
+        var large = Object.FindObjectsOfType<Slime>().Single();
+        Assert.Equal(SlimeSize.Large, large.slimeSize);
+        Assert.True(Fight(() => large, () => Dead(large)));
+        Assert.True(Until(() => large.children.Count == 2, 1));
+        Assert.All(large.children, s => Assert.Equal(SlimeSize.Medium, s.slimeSize));
+        Assert.All(large.children, s => Assert.True(s.isInAggro));
+        Assert.NotNull(Dropped("Slime Gel"));
+        var medium = large.children[0];
+        Assert.True(Fight(() => medium, () => Dead(medium)));
+        Assert.True(Until(() => medium.children.Count == 2, 1));
+        Assert.All(medium.children, s => Assert.Equal(SlimeSize.Small, s.slimeSize));
+        Assert.True(Souls >= 100);   // 50 a slime, whatever its size
+        Assert.True(Object.FindObjectsOfType<Slime>().Count(x => x.slimeSize == SlimeSize.Small) >= 2);
+    }
+
+    [Fact]
+    public void NightBorne_charges_its_strike_while_calm_and_booms_on_death()
+    {
+        NewGame();
+        var night = Enemy<NightBorne>();
+        WalkTo(() => night.transform.position.x - 12);
+        Assert.True(Until(() => night.currentAttackRate >= 2.5f, 10));
+        Engage(night);
+        int before = Health;
+        Assert.True(Until(() => { if (night.currentAttackRate < 2.5f) return true; before = Health; return false; }, 10));
+        Assert.InRange(before - Health, 100, 150);   // (60 - 20 defense) x 2.5, with the thunder it brings
+        Assert.True(Player.stats.isThundered);
+        Assert.Equal(1f, night.currentAttackRate);
+        Assert.True(Fight(() => night, () => Dead(night), 40));
+        Assert.Equal(200, night.enemyStats.soulsDropAmount.GetValue());
+        Assert.True(Souls >= 200);
+        int atDeath = Health;
+        Assert.True(Until(() => Health < atDeath, 1));
+        Assert.Equal(15, Player.stats.fragility.GetValue());
+        Assert.NotNull(Dropped("Crystal Shard"));
+        Assert.True(Until(() => night == null, 4));
+    }
+
+    [Fact]
+    public void Necromancer_casts_its_ball_mirror_and_heal_and_is_stunned_when_the_mirror_breaks()
+    {
+        NewGame();
+        var necro = Enemy<Necromancer>();
+        WalkTo(() => necro.transform.position.x - 12);
+        Assert.True(Until(() => necro.skillQueue.Count == 3, 10));
+        Assert.Equal(new[] { 1, 2, 3 }, necro.skillQueue);
+        Engage(necro);
+        bool ball = false, mirror = false, healed = false;
+        int health = necro.stats.currentHealth;
+        // the mirror shares the necromancer's wounds until it breaks, which stuns it and ends its mirrors
+        Assert.True(Fight(() => necro, () =>
+        {
+            ball |= Object.FindObjectsOfType<MagicBall_Controller>().Any();
+            mirror |= necro.magicMirrorController != null;
+            healed |= necro.stats.currentHealth > health;
+            health = necro.stats.currentHealth;
+            return State(necro) == "NecromanceStunState";
+        }, 20));
+        Assert.True(ball);
+        Assert.True(mirror);
+        Assert.True(healed);
+        Assert.True(Health < 500);
+        Assert.Null(necro.magicMirrorController);
+        Assert.False(necro.canGenerateMagicMirror);
+        Assert.DoesNotContain(2, necro.skillQueue);
+        Assert.True(Until(() => State(necro) == "NecromancerIdleState", 2));
+    }
+
+    [Fact]
+    public void A_killed_enemy_stays_dead_after_save_and_continue()
+    {
+        NewGame();
+        var skeleton = Enemy<Skeleton>();
+        Engage(skeleton);
+        Assert.True(Fight(() => skeleton, () => Dead(skeleton)));
+        Assert.True(Until(() => skeleton == null, 4));
+        game.Run("tap x");
+        game.Run("click Canvas/Options/Save");
+        game.Wait(1);
+        game.Run("click Canvas/MainMenu/StartGame/Button");
+        game.Run("click Canvas/MainMenu/Archives/Slot1");
+        game.Wait(3);
+        string screen = game.Show();
+        Assert.StartsWith("Whispering Meadows", screen);
+        Assert.DoesNotContain("enemy Skeleton", screen);
+        Assert.Contains("enemy Gril", screen);
+        Assert.Equal(50, Souls);
+    }
+
+    [Fact]
+    public void The_player_dies_leaves_the_souls_revives_at_a_lit_candle_and_takes_them_back()
+    {
+        NewGame();
+        WalkTo(23);
+        var gril = Enemy<Gril>();
+        Assert.True(Fight(() => gril, () => Dead(gril)));
+        Assert.Equal(50, Souls);
+        WalkTo(62);
+        Assert.Contains("object Candle2 (60.00, -0.80)  lit", game.Show());
+        Engage(Enemy<NightBorne>());
+        Assert.True(Until(() => Player.stats.isDead, 60));
+        float fell = X;
+        Assert.Equal("PlayerDeadState", Player.stateMachine.currentState.GetType().Name);
+        Assert.Equal(0, Souls);
+        Assert.Equal(50, GameManager.instance.lostSoulAmount);
+
+        game.Run("tap x");
+        Assert.Contains("Canvas/Options/Save: button", game.Show());
+        var save = game.Find("Canvas/Options/Save");
+        foreach (var kind in new[] { PointerKind.Down, PointerKind.Up, PointerKind.Click }) EngineHost.SendPointer(save, kind);
+        Assert.Equal(60, X, 1);   // at the second candle, the nearest lit one, before the menu comes up
+        Assert.Equal(500, Health);
+        Assert.Equal("PlayerIdleState", Player.stateMachine.currentState.GetType().Name);
+
+        game.Wait(1);
+        game.Run("click Canvas/MainMenu/StartGame/Button");
+        game.Run("click Canvas/MainMenu/Archives/Slot1");
+        game.Wait(3);
+        var soul = Object.FindObjectsOfType<SoulController>().Single();
+        Assert.Equal(50, soul.soulAmount);
+        Assert.Equal(fell, soul.transform.position.x, 1);
+        Assert.Equal(0, Souls);
+        WalkTo(() => soul == null ? X : soul.transform.position.x, () => Souls > 0);
+        Assert.Equal(50, Souls);
+        Assert.Equal(0, GameManager.instance.lostSoulAmount);
+        Assert.True(Until(() => soul == null, 2));
+    }
+}
