@@ -5,6 +5,7 @@ using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using System.Text.RegularExpressions;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -142,17 +143,27 @@ public class Game
         return null;
     }
 
+    // "Name" is the first child so named, "Name[2]" the second
     static Transform Child(Transform t, string name)
     {
+        int nth = 1;
+        var m = Regex.Match(name, @"^(.*)\[(\d+)\]$");
+        if (m.Success) { name = m.Groups[1].Value; nth = int.Parse(m.Groups[2].Value); }
         for (int i = 0; i < t.childCount; i++)
-            if (t.GetChild(i).name == name) return t.GetChild(i);
+            if (t.GetChild(i).name == name && --nth == 0) return t.GetChild(i);
         return null;
     }
 
     static IEnumerable<GameObject> Roots() =>
         Object.FindObjectsOfType<Transform>(true).Where(t => t.parent == null).Select(t => t.gameObject);
 
-    static string Path(Transform t) => t.parent == null ? t.name : Path(t.parent) + "/" + t.name;
+    static string Path(Transform t)
+    {
+        if (t.parent == null) return t.name;
+        int nth = 1;
+        for (int i = 0; t.parent.GetChild(i) != t; i++) if (t.parent.GetChild(i).name == t.name) nth++;
+        return Path(t.parent) + "/" + t.name + (nth > 1 ? "[" + nth + "]" : "");
+    }
 
     static string F(float v) => v.ToString("0.00", CultureInfo.InvariantCulture);
     static string P(Vector3 p) => "(" + F(p.x) + ", " + F(p.y) + ")";
@@ -218,11 +229,18 @@ public class Game
 
     static string Detail(GameObject go)
     {
-        if (go.GetComponent<Candle>() is Candle c && c != null) return c.isSparked ? "  lit" : "  unlit";
-        if (go.GetComponent<Sign>() is Sign s && s != null)
-            return "  to " + s.targetSceneName + (((GameObject)B.Get(s, "headOutButton")).activeSelf ? "  head out shown" : "");
-        if (go.GetComponent<SoulController>() is SoulController soul && soul != null) return "  souls " + soul.soulAmount;
-        return "";
+        var d = "";
+        if (go.GetComponent<Candle>() is Candle c && c != null) d += c.isSparked ? "  lit" : "  unlit";
+        if (go.GetComponent<Sign>() is Sign s && s != null) d += "  to " + s.targetSceneName;
+        if (go.GetComponent<Chest>() is Chest ch && ch != null) d += ch.isOpened ? "  opened" : "  closed";
+        if (go.GetComponent<NPC>() is NPC n && n != null) d += "  facing " + (n.transform.right.x > 0 ? "right" : "left") + (n.hasTalked ? "  talked" : "");
+        if (go.GetComponent<SoulController>() is SoulController soul && soul != null) d += "  souls " + soul.soulAmount;
+        // the prompts an object shows over itself (head out, open, talk, shop)
+        foreach (var m in go.GetComponents<MonoBehaviour>().Where(IsGameScript))
+            foreach (var f in m.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+                if (f.FieldType == typeof(GameObject) && f.Name.EndsWith("Button") && f.GetValue(m) is GameObject b && b != null && b.activeInHierarchy)
+                    d += "  " + Regex.Replace(f.Name.Substring(0, f.Name.Length - 6), "([A-Z])", " $1").ToLower() + " shown";
+        return d;
     }
 
     // every active UI element that shows something, one line each

@@ -1,33 +1,21 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
 // The boss levels, entered from the main menu through their signs and played with the keys.
-public class BossTests : IDisposable
+public class BossTests : Play
 {
-    readonly string dir = Path.Combine(Path.GetTempPath(), "bosses-" + Guid.NewGuid().ToString("N"));
-    Game game;
-
-    public void Dispose()
-    {
-        if (Directory.Exists(dir)) Directory.Delete(dir, true);
-    }
-
     #region Playing
     // a saved game three steps before the sign of the scene before, continued from the main menu, then out through the sign
     void Arrive(string _from, float _signX)
     {
-        new FileDataHandler(dir, "save1.json", false).Save(new GameData { saveFileName = "save1.json", sceneName = _from,
-            lastPlayedTime = "2025/1/1 12:00:00", currentPlayerHealth = 500, exitPosition = new Vector2(_signX - 3, -1) });
+        Save(_from, new Vector2(_signX - 3, -1));
         game = new Game(dir);
-        game.Run("click Canvas/MainMenu/StartGame/Button");
-        game.Run("click Canvas/MainMenu/Archives/Slot1");
-        game.Wait(2);
+        Continue(2);
         game.Run("hold d 0.5");
         game.Run("tap f");
         game.Wait(1);
@@ -36,28 +24,15 @@ public class BossTests : IDisposable
     void ToKuiLong() => Arrive("Whispering Meadows", 110);
     void ToCastle() => Arrive("Place of Cultivation", 90);
 
-    static Player Player => Object.FindObjectsOfType<Player>().FirstOrDefault();
-    static float X => Player.transform.position.x;
-    static int Health => Player.stats.currentHealth;
-    static T Boss<T>() where T : Enemy => Object.FindObjectsOfType<T>().FirstOrDefault();
     static BlueFire[] Fires => Object.FindObjectsOfType<BlueFire>();
-    static string State(Enemy _enemy) => _enemy.stateMachine.currentState?.GetType().Name;
     static bool Visible(Enemy _enemy) => _enemy.transform.position.y > -50;
 
-    bool Until(Func<bool> _condition, float _seconds)
-    {
-        for (int i = 0; i < _seconds * 60 && !_condition(); i++)
-        {
-            Drink();
-            game.Wait(Game.FrameTime);
-        }
-        return _condition();
-    }
+    protected override void EachFrame() => Drink();
 
     // the flask, when health runs low
     void Drink()
     {
-        if (Health < 200 && Player.flaskCooldownTimer < 0) game.Run("tap 1");
+        if (Health < 200 && P.flaskCooldownTimer < 0) game.Run("tap 1");
     }
 
     void WalkTo(float _x)
@@ -88,7 +63,7 @@ public class BossTests : IDisposable
                 game.Run("hold " + (dx > 0 ? "a" : "d") + " 0.15");
                 game.Wait(0.15f);
             }
-            else if (dx * Player.facingRight < 0 || Mathf.Abs(dx) > (ready ? 2.2f : _wary ? 2f : 1.7f))
+            else if (dx * P.facingRight < 0 || Mathf.Abs(dx) > (ready ? 2.2f : _wary ? 2f : 1.7f))
                 game.Run("hold " + toward + " " + step.ToString(CultureInfo.InvariantCulture));
             else if (!ready) game.Run("tap j");
             game.Wait(0.07f);
@@ -99,9 +74,7 @@ public class BossTests : IDisposable
     // the souls of the blue fires pay for the parry, unlocked in the skill tree
     void UnlockParry()
     {
-        game.Run("tap b");
-        game.Run("click Canvas/SkillTree/WoodenParry");
-        game.Run("tap b");
+        Tree("WoodenParry");
         Assert.Equal(ParryType.Wooden, SkillManager.instance.parry.parryType);
     }
 
@@ -110,14 +83,14 @@ public class BossTests : IDisposable
     {
         ToKuiLong();
         WalkTo(33);
-        var boss = Boss<KuiLong>();
+        var boss = Enemy<KuiLong>();
         Assert.True(Until(() => Fires.Length == 1, 8));
         Assert.True(Fight(() => boss, () => State(boss) == "A_ReviveState"));
         Assert.True(Until(() => State(boss) == "B_LargeAttackState", 3));
         return boss;
     }
 
-    string Bar(int _i) => string.Join("\n", game.Show().Split('\n').Where(l => l.StartsWith("Canvas/HUD/Boss" + _i + "/")));
+    string Bar(int _i) => string.Join("\n", Screen.Split('\n').Where(l => l.StartsWith("Canvas/HUD/Boss" + _i + "/")));
     #endregion
 
     #region Place of Cultivation
@@ -125,8 +98,8 @@ public class BossTests : IDisposable
     public void KuiLong_seated_calls_blue_fires_beside_the_player_while_he_has_calls_left()
     {
         ToKuiLong();
-        Assert.StartsWith("Place of Cultivation", game.Show());
-        var boss = Boss<KuiLong>();
+        Assert.StartsWith("Place of Cultivation", Screen);
+        var boss = Enemy<KuiLong>();
         Assert.Equal("A_IdleState", State(boss));
         game.Wait(6);
         Assert.Empty(Fires);   // he faces away and has not seen the player
@@ -142,7 +115,7 @@ public class BossTests : IDisposable
         game.Wait(8);
         Assert.Equal(3, Fires.Length);
         Assert.Equal("A_IdleState", State(boss));
-        Assert.Equal(3, game.Show().Split('\n').Count(l => l.StartsWith("enemy Blue Fire")));
+        Assert.Equal(3, Screen.Split('\n').Count(l => l.StartsWith("enemy Blue Fire")));
     }
 
     [Fact]
@@ -157,18 +130,18 @@ public class BossTests : IDisposable
         Assert.True(Health < 500);
         Assert.True(Until(() => !Visible(fire), 1));
         Assert.True(Until(() => State(fire) == "C_FadeInState", 3));
-        Assert.Equal(X - Player.facingRight * 1.5f, fire.transform.position.x, 1);   // behind the player
+        Assert.Equal(X - P.facingRight * 1.5f, fire.transform.position.x, 1);   // behind the player
 
         Assert.True(Until(() => State(fire) == "C_IdleState", 1));
         Assert.True(Fight(() => fire, () => fire.stats.currentHealth < fire.stats.maxHealth.GetValue(), 5));
         Assert.True(Until(() => State(fire) == "C_FadeAwayState", 0.5f));
         Assert.True(Until(() => State(fire) == "C_FadeInState", 4));
-        Assert.Equal(X - Player.facingRight * 1.5f, fire.transform.position.x, 1);
+        Assert.Equal(X - P.facingRight * 1.5f, fire.transform.position.x, 1);
 
         var dead = new HashSet<BlueFire>();   // the fire fought, and any other that stood where it stood
         Assert.True(Fight(() => fire, () => { dead.UnionWith(Fires.Where(f => f.stats.isDead)); return fire.stats.isDead; }, 40));
         Assert.Contains(fire, dead);
-        Assert.Equal(dead.Sum(f => f.enemyStats.soulsDropAmount.GetValue()), PlayerManager.instance.soulAmount);   // each dead fire's souls
+        Assert.Equal(dead.Sum(f => f.enemyStats.soulsDropAmount.GetValue()), Souls);   // each dead fire's souls
         Assert.True(Until(() => fire == null, 4));
     }
 
@@ -177,7 +150,7 @@ public class BossTests : IDisposable
     {
         ToKuiLong();
         WalkTo(33);
-        var boss = Boss<KuiLong>();
+        var boss = Enemy<KuiLong>();
         Assert.True(Until(() => Fires.Length == 2, 9));
         Assert.True(Fight(() => boss, () => State(boss) == "A_ReviveState"));
         Assert.True(boss.stats.invincibleState);
@@ -199,7 +172,7 @@ public class BossTests : IDisposable
         var boss = ToPhaseTwo();
         Assert.True(Until(() => State(boss) == "B_FadeAwayState", 3));
         Assert.True(Until(() => State(boss) == "B_FadeInState", 4));
-        Assert.Equal(X - Player.facingRight * 2.5f, boss.transform.position.x, 1);
+        Assert.Equal(X - P.facingRight * 2.5f, boss.transform.position.x, 1);
         Assert.True(Until(() => State(boss) == "B_MoveState", 2));
         float x = boss.transform.position.x;
         Assert.True(Until(() => State(boss) == "B_AttackState", 3));
@@ -242,14 +215,14 @@ public class BossTests : IDisposable
     {
         ToKuiLong();
         WalkTo(33);
-        var boss = Boss<KuiLong>();
+        var boss = Enemy<KuiLong>();
         Assert.True(Until(() => Fires.Length == 1, 3));
         Assert.True(Fight(() => Fires[0], () => Fires.Length == 0 || Fires[0].stats.isDead, 40));
         UnlockParry();
         Assert.True(Fight(() => boss, () => State(boss) == "A_ReviveState"));
         var window = game.Find("World/KuiLong/EnemyLevel/CounterWindow");
         Assert.True(Until(() => window.activeSelf, 30));
-        if ((boss.transform.position.x - X) * Player.facingRight < 0) game.Run("hold " + (boss.transform.position.x > X ? "d" : "a") + " 0.05");
+        if ((boss.transform.position.x - X) * P.facingRight < 0) game.Run("hold " + (boss.transform.position.x > X ? "d" : "a") + " 0.05");
         game.Run("tap n");
         Assert.True(Until(() => State(boss) == "B_StunState", 0.5f));
         Assert.True(Until(() => State(boss) == "B_FadeAwayState", 2));
@@ -261,13 +234,13 @@ public class BossTests : IDisposable
         var boss = ToPhaseTwo();
         Assert.False((bool)B.Get(Talk_UI.instance, "hasPassedTraining"));
         Assert.True(Fight(() => boss, () => boss.stats.isDead, 120));
-        Assert.DoesNotContain("Canvas/HUD/Boss1", game.Show());
+        Assert.DoesNotContain("Canvas/HUD/Boss1", Screen);
         Assert.True(Until(() => State(boss) == "B_DeadState", 3));
         Assert.True(Until(() => State(boss) == "B_FadeAwayState", 2));
         Assert.True(Until(() => boss == null, 2));
-        Assert.DoesNotContain("enemy KuiLong", game.Show());
+        Assert.DoesNotContain("enemy KuiLong", Screen);
         Assert.True((bool)B.Get(Talk_UI.instance, "hasPassedTraining"));   // the NPCs now speak their after-training lines
-        Assert.True(PlayerManager.instance.soulAmount >= 1000);
+        Assert.True(Souls >= 1000);
     }
     #endregion
 
@@ -276,9 +249,9 @@ public class BossTests : IDisposable
     public void Tressis_walks_attacks_and_throws_his_sword_with_every_shade()
     {
         ToCastle();
-        Assert.StartsWith("Castle Mystery", game.Show());
-        var tressis = Boss<Tressis>();
-        var theresa = Boss<Theresa>();
+        Assert.StartsWith("Castle Mystery", Screen);
+        var tressis = Enemy<Tressis>();
+        var theresa = Enemy<Theresa>();
         Assert.Same(theresa, tressis.theresa);
         Assert.Same(tressis, theresa.tressis);
         WalkTo(26);
@@ -298,11 +271,11 @@ public class BossTests : IDisposable
     public void Tressis_flower_heals_Theresa_and_a_player_in_its_way_takes_it()
     {
         ToCastle();
-        var theresa = Boss<Theresa>();
+        var theresa = Enemy<Theresa>();
         WalkTo(34);   // between the two: Tressis sees the player and sends his first flower at once
         int before = Health;
         Assert.True(Until(() => Object.FindObjectsOfType<TressisFlower_Controller>().Length == 1, 3));
-        Assert.True(Until(() => Player.stats.isFired, 3));
+        Assert.True(Until(() => P.stats.isFired, 3));
         Assert.True(Health < before);
         Assert.Equal(300, theresa.stats.currentHealth);
 
@@ -317,7 +290,7 @@ public class BossTests : IDisposable
     public void Theresa_summons_shades_into_free_places_and_casts_her_growing_magic()
     {
         ToCastle();
-        var theresa = Boss<Theresa>();
+        var theresa = Enemy<Theresa>();
         WalkTo(44);   // in her sight, out of her magic's reach
         Assert.True(Until(() => theresa.isInAggro, 2));   // she sees the player come
         Assert.True(Until(() => State(theresa) != "C1_TheresaSkillTwoState", 2));
@@ -351,8 +324,8 @@ public class BossTests : IDisposable
     public void Hitting_either_puts_both_in_aggro()
     {
         ToCastle();
-        var tressis = Boss<Tressis>();
-        var theresa = Boss<Theresa>();
+        var tressis = Enemy<Tressis>();
+        var theresa = Enemy<Theresa>();
         WalkTo(27.5f);   // behind Tressis: both face away
         game.Wait(2);
         Assert.False(tressis.isInAggro || theresa.isInAggro);
@@ -365,8 +338,8 @@ public class BossTests : IDisposable
     public void The_first_defeat_of_either_revives_both_into_phase_two_killing_the_shades_and_raising_the_civilization()
     {
         ToCastle();
-        var tressis = Boss<Tressis>();
-        var theresa = Boss<Theresa>();
+        var tressis = Enemy<Tressis>();
+        var theresa = Enemy<Theresa>();
         WalkTo(40);
         Assert.True(Fight(() => theresa, () => theresa.isInAggro, 5));
         Assert.True(Until(() => Object.FindObjectsOfType<Shade>().Length >= 1, 8));
@@ -389,8 +362,8 @@ public class BossTests : IDisposable
     public void Both_dead_fade_the_civilization_and_the_lord_counts_as_defeated()
     {
         ToCastle();
-        var tressis = Boss<Tressis>();
-        var theresa = Boss<Theresa>();
+        var tressis = Enemy<Tressis>();
+        var theresa = Enemy<Theresa>();
         WalkTo(40);
         Assert.True(Fight(() => theresa, () => State(theresa) == "C1_TheresaReviveState", 60));
         Assert.True(Until(() => theresa.enterSecondState && theresa.civilization != null, 3));
@@ -403,7 +376,7 @@ public class BossTests : IDisposable
         Assert.True(Until(() => civilization == null, 12));
         Assert.True((bool)B.Get(Talk_UI.instance, "hasDefeatedLord"));   // the NPCs now speak of the lord's defeat
         Assert.True(Until(() => tressis == null, 4));
-        string screen = game.Show();
+        string screen = Screen;
         Assert.DoesNotContain("enemy ", screen);
         Assert.DoesNotContain("Canvas/HUD/Boss", screen);
     }
@@ -416,7 +389,7 @@ public class BossTests : IDisposable
         Assert.Contains("Canvas/HUD/Boss1/Name: \"Tressis\"", Bar(1));
         Assert.Contains("Canvas/HUD/Boss1/White: slider 400.00 of 400.00", Bar(1));
         Assert.Contains("Canvas/HUD/Boss2/Name: \"Theresa\"", Bar(2));
-        var theresa = Boss<Theresa>();
+        var theresa = Enemy<Theresa>();
         WalkTo(36);
         Assert.True(Fight(() => theresa, () => theresa.stats.currentHealth < 300, 5));
         game.Wait(1.1f);
@@ -426,7 +399,7 @@ public class BossTests : IDisposable
         ToKuiLong();
         Assert.Contains("Canvas/HUD/Boss1/Name: \"KuiLong\"", Bar(1));
         Assert.Equal("", Bar(2));
-        var boss = Boss<KuiLong>();
+        var boss = Enemy<KuiLong>();
         WalkTo(32);
         Assert.True(Fight(() => boss, () => boss.stats.currentHealth < 300, 5));
         game.Wait(1.1f);

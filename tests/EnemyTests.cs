@@ -1,43 +1,13 @@
 using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
 // The normal enemies of "Whispering Meadows" and the player's death, played from the main menu with the keys.
-public class EnemyTests : IDisposable
+public class EnemyTests : Play
 {
-    readonly string dir = Path.Combine(Path.GetTempPath(), "enemies-" + Guid.NewGuid().ToString("N"));
-    Game game;
-
-    public void Dispose()
-    {
-        if (Directory.Exists(dir)) Directory.Delete(dir, true);
-    }
-
     #region Playing
-    void NewGame()
-    {
-        game = new Game(dir);
-        game.Run("click Canvas/MainMenu/StartGame/Button");
-        game.Run("click Canvas/MainMenu/Archives/Slot1");
-        game.Wait(3);
-    }
-
-    static Player Player => Object.FindObjectsOfType<Player>().FirstOrDefault();
-    static float X => Player.transform.position.x;
-    static int Health => Player.stats.currentHealth;
-    static int Souls => PlayerManager.instance.soulAmount;
-    static T Enemy<T>() where T : Enemy => Object.FindObjectsOfType<T>().FirstOrDefault();
-    static string State(Enemy _enemy) => _enemy.stateMachine.currentState.GetType().Name;
-
-    bool Until(Func<bool> _condition, float _seconds)
-    {
-        for (int i = 0; i < _seconds * 60 && !_condition(); i++) game.Wait(Game.FrameTime);
-        return _condition();
-    }
-
     // the pit between the two grounds, read from the level
     float PitLeft => Edge("World/Ground", 1);
     float PitRight => Edge("World/Ground2", -1);
@@ -58,16 +28,16 @@ public class EnemyTests : IDisposable
         game.Run("press " + key);
         for (int i = 0; i < 60 * 40 && (x - X) * dir > 0.3f && (_stop == null || !_stop()); i++, x = _target())
         {
-            if (!jumped && Player.isGrounded && (edge - X) * dir > 0 && (edge - X) * dir < 1.2f && (x - edge) * dir > 0)
+            if (!jumped && P.isGrounded && (edge - X) * dir > 0 && (edge - X) * dir < 1.2f && (x - edge) * dir > 0)
             {
                 game.Run("tap k");
                 jumped = true;
             }
-            else if (jumped && !Player.isGrounded && Player.rb.velocity.y < 1 && Player.jumpRestTimes > 0)
+            else if (jumped && !P.isGrounded && P.rb.velocity.y < 1 && P.jumpRestTimes > 0)
                 game.Run("tap k");
             else
                 game.Wait(Game.FrameTime);
-            if (jumped && Player.isGrounded && (X - edge) * dir > 0) jumped = false;
+            if (jumped && P.isGrounded && (X - edge) * dir > 0) jumped = false;
         }
         game.Run("release " + key);
     }
@@ -88,7 +58,7 @@ public class EnemyTests : IDisposable
             if (enemy == null) break;
             float dx = enemy.transform.position.x - X;
             string toward = dx > 0 ? "d" : "a";
-            if (dx * Player.facingRight < 0) game.Run("hold " + toward + " 0.1");
+            if (dx * P.facingRight < 0) game.Run("hold " + toward + " 0.1");
             else if (Mathf.Abs(dx) > 1.7f) game.Run("hold " + toward + " " + Mathf.Clamp((Mathf.Abs(dx) - 1.2f) / 7, 0.05f, 0.5f).ToString(System.Globalization.CultureInfo.InvariantCulture));
             else game.Run("tap j");
             game.Wait(0.07f);
@@ -97,7 +67,6 @@ public class EnemyTests : IDisposable
     }
 
     static bool Dead(Enemy _enemy) => _enemy == null || _enemy.stats.isDead;
-    static GameObject Dropped(string _item) => Object.FindObjectsOfType<ItemObject>().Select(i => i.gameObject).FirstOrDefault(g => g.name == "Item Object-" + _item);
     #endregion
 
     [Fact]
@@ -133,10 +102,10 @@ public class EnemyTests : IDisposable
         Assert.Equal("SkeletonDeadState", State(skeleton));
         Assert.Equal(50, Souls);
         Assert.Equal(LayerMask.NameToLayer("UnableSelect"), skeleton.gameObject.layer);
-        Assert.NotNull(Dropped("Bone"));
+        Assert.NotEmpty(Lying("Bone"));
         Assert.True(Until(() => skeleton.spriteRenderer.color.a < 0.5f, 2));
         Assert.True(Until(() => skeleton == null, 3));
-        Assert.DoesNotContain("enemy Skeleton", game.Show());
+        Assert.DoesNotContain("enemy Skeleton", Screen);
     }
 
     [Fact]
@@ -147,9 +116,7 @@ public class EnemyTests : IDisposable
         var gril = Enemy<Gril>();
         Assert.True(Fight(() => gril, () => Dead(gril)));
         Assert.Equal(50, Souls);
-        game.Run("tap b");
-        game.Run("click Canvas/SkillTree/WoodenParry");
-        game.Run("tap b");
+        Tree("WoodenParry");
         Assert.Equal(ParryType.Wooden, SkillManager.instance.parry.parryType);
         Assert.True(Until(() => SkillManager.instance.parry.SkillReady(), 4));
 
@@ -157,7 +124,7 @@ public class EnemyTests : IDisposable
         Engage(skeleton);
         var window = game.Find("World/Skeleton/EnemyLevel/CounterWindow");
         Assert.True(Until(() => window.activeSelf, 20));
-        if ((skeleton.transform.position.x - X) * Player.facingRight < 0) game.Run("hold " + (skeleton.transform.position.x > X ? "d" : "a") + " 0.1");
+        if ((skeleton.transform.position.x - X) * P.facingRight < 0) game.Run("hold " + (skeleton.transform.position.x > X ? "d" : "a") + " 0.1");
         int health = Health;
         game.Run("tap n");
         Assert.True(Until(() => State(skeleton) == "SkeletonStunState", 0.5f));
@@ -200,7 +167,7 @@ public class EnemyTests : IDisposable
         WalkTo(23);
         Assert.True(Fight(() => gril, () => Dead(gril)));
         Assert.Equal(50, Souls);
-        Assert.NotNull(Dropped("Wild Flower"));
+        Assert.NotEmpty(Lying("Wild Flower"));
     }
 
     [Fact]
@@ -214,7 +181,7 @@ public class EnemyTests : IDisposable
         Assert.True(Until(() => large.children.Count == 2, 1));
         Assert.All(large.children, s => Assert.Equal(SlimeSize.Medium, s.slimeSize));
         Assert.All(large.children, s => Assert.True(s.isInAggro));
-        Assert.NotNull(Dropped("Slime Gel"));
+        Assert.NotEmpty(Lying("Slime Gel"));
         var medium = large.children[0];
         Assert.True(Fight(() => medium, () => Dead(medium)));
         Assert.True(Until(() => medium.children.Count == 2, 1));
@@ -234,15 +201,15 @@ public class EnemyTests : IDisposable
         int before = Health;
         Assert.True(Until(() => { if (night.currentAttackRate < 2.5f) return true; before = Health; return false; }, 10));
         Assert.InRange(before - Health, 100, 150);   // (60 - 20 defense) x 2.5, with the thunder it brings
-        Assert.True(Player.stats.isThundered);
+        Assert.True(P.stats.isThundered);
         Assert.Equal(1f, night.currentAttackRate);
         Assert.True(Fight(() => night, () => Dead(night), 40));
         Assert.Equal(200, night.enemyStats.soulsDropAmount.GetValue());
         Assert.True(Souls >= 200);
         int atDeath = Health;
         Assert.True(Until(() => Health < atDeath, 1));
-        Assert.Equal(15, Player.stats.fragility.GetValue());
-        Assert.NotNull(Dropped("Crystal Shard"));
+        Assert.Equal(15, P.stats.fragility.GetValue());
+        Assert.NotEmpty(Lying("Crystal Shard"));
         Assert.True(Until(() => night == null, 4));
     }
 
@@ -284,13 +251,8 @@ public class EnemyTests : IDisposable
         Engage(skeleton);
         Assert.True(Fight(() => skeleton, () => Dead(skeleton)));
         Assert.True(Until(() => skeleton == null, 4));
-        game.Run("tap x");
-        game.Run("click Canvas/Options/Save");
-        game.Wait(1);
-        game.Run("click Canvas/MainMenu/StartGame/Button");
-        game.Run("click Canvas/MainMenu/Archives/Slot1");
-        game.Wait(3);
-        string screen = game.Show();
+        SaveAndContinue();
+        string screen = Screen;
         Assert.StartsWith("Whispering Meadows", screen);
         Assert.DoesNotContain("enemy Skeleton", screen);
         Assert.Contains("enemy Gril", screen);
@@ -306,26 +268,24 @@ public class EnemyTests : IDisposable
         Assert.True(Fight(() => gril, () => Dead(gril)));
         Assert.Equal(50, Souls);
         WalkTo(62);
-        Assert.Contains("object Candle2 (60.00, -0.80)  lit", game.Show());
+        Assert.Contains("object Candle2 (60.00, -0.80)  lit", Screen);
         Engage(Enemy<NightBorne>());
-        Assert.True(Until(() => Player.stats.isDead, 60));
+        Assert.True(Until(() => P.stats.isDead, 60));
         float fell = X;
-        Assert.Equal("PlayerDeadState", Player.stateMachine.currentState.GetType().Name);
+        Assert.Equal("PlayerDeadState", P.stateMachine.currentState.GetType().Name);
         Assert.Equal(0, Souls);
         Assert.Equal(50, GameManager.instance.lostSoulAmount);
 
         game.Run("tap x");
-        Assert.Contains("Canvas/Options/Save: button", game.Show());
+        Assert.Contains("Canvas/Options/Save: button", Screen);
         var save = game.Find("Canvas/Options/Save");
         foreach (var kind in new[] { PointerKind.Down, PointerKind.Up, PointerKind.Click }) EngineHost.SendPointer(save, kind);
         Assert.Equal(60, X, 1);   // at the second candle, the nearest lit one, before the menu comes up
         Assert.Equal(500, Health);
-        Assert.Equal("PlayerIdleState", Player.stateMachine.currentState.GetType().Name);
+        Assert.Equal("PlayerIdleState", P.stateMachine.currentState.GetType().Name);
 
         game.Wait(1);
-        game.Run("click Canvas/MainMenu/StartGame/Button");
-        game.Run("click Canvas/MainMenu/Archives/Slot1");
-        game.Wait(3);
+        Continue();
         var soul = Object.FindObjectsOfType<SoulController>().Single();
         Assert.Equal(50, soul.soulAmount);
         Assert.Equal(fell, soul.transform.position.x, 1);

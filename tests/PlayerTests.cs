@@ -1,50 +1,13 @@
 using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
 // The player's jobs, played from the main menu with keys, and the rules of damage and ailments they rest on.
-public class PlayerTests : IDisposable
+public class PlayerTests : Play
 {
-    readonly string dir = Path.Combine(Path.GetTempPath(), "player-" + Guid.NewGuid().ToString("N"));
-    Game game;
-
-    public void Dispose()
-    {
-        if (Directory.Exists(dir)) Directory.Delete(dir, true);
-    }
-
-    // from the main menu into slot 1: a new game, or the save written there with these souls and health
-    Game Play(int _souls = -1, int _health = 500)
-    {
-        if (_souls >= 0)
-            new FileDataHandler(dir, "save1.json", false).Save(new GameData { saveFileName = "save1.json", sceneName = "Whispering Meadows",
-                lastPlayedTime = "2025/1/1 12:00:00", soulAmount = _souls, currentPlayerHealth = _health, exitPosition = new Vector2(0, -1) });
-        game = new Game(dir);
-        game.Run("click Canvas/MainMenu/StartGame/Button");
-        game.Run("click Canvas/MainMenu/Archives/Slot1");
-        game.Wait(3);
-        Assert.StartsWith("Whispering Meadows", game.Show());
-        return game;
-    }
-
-    static Player P => PlayerManager.instance.player;
     static SkillManager Skills => SkillManager.instance;
-    string Line => game.Show().Split('\n')[1];
-
-    void Run(params string[] _lines)
-    {
-        foreach (var line in _lines) Assert.Equal("", game.Run(line));
-    }
-
-    // the skill tree opened with its key, each skill clicked (right: locked again), closed
-    void Tree(params string[] _skills)
-    {
-        Run("tap b");
-        foreach (var s in _skills) Run("click Canvas/SkillTree/" + s);
-        Run("tap b");
-    }
+    string Line => Screen.Split('\n')[1];
 
     // along the meadow to where its first enemies walk: crouched under the low ceiling
     void ToTheEnemies() => Run("hold d 2", "press s", "hold d 3", "release s", "hold d 0.3");
@@ -67,20 +30,20 @@ public class PlayerTests : IDisposable
     [Fact]
     public void Moves_and_flips()
     {
-        Play();
+        NewGame();
         Run("hold d 1");
         Assert.Contains("facing right", Line);
-        Assert.InRange(P.transform.position.x, 6, 8);
+        Assert.InRange(X, 6, 8);
         Run("hold a 0.5");
         Assert.Contains("facing left", Line);
-        Assert.InRange(P.transform.position.x, 2.5f, 4.5f);
+        Assert.InRange(X, 2.5f, 4.5f);
         Assert.Contains("PlayerIdleState", Line);
     }
 
     [Fact]
     public void Jumps_and_jumps_again_in_the_air()
     {
-        Play();
+        NewGame();
         float ground = P.transform.position.y;
         Run("tap k");
         Is<PlayerJumpState>();
@@ -102,7 +65,7 @@ public class PlayerTests : IDisposable
     [Fact]
     public void Crouches_and_hops_crouched()
     {
-        Play();
+        NewGame();
         float ground = P.transform.position.y;
         Run("press s");
         Assert.Contains("PlayerKeepDownState", Line);
@@ -113,7 +76,7 @@ public class PlayerTests : IDisposable
         Run("wait 1");
         Assert.Equal(ground, P.transform.position.y, 2);
         Run("hold d 1");
-        Assert.InRange(P.transform.position.x, 2, 4);
+        Assert.InRange(X, 2, 4);
         Run("release s");
         Assert.Contains("PlayerIdleState", Line);
         Assert.Equal(2, P.capsuleCollider.size.y);
@@ -122,18 +85,18 @@ public class PlayerTests : IDisposable
     [Fact]
     public void Wall_slides_and_jumps_off_the_wall()
     {
-        Play();
+        NewGame();
         Run("hold a 5.5", "press a", "tap k", "wait 0.6");
         Assert.Contains("PlayerWallSlideState", Line);
         float y = P.transform.position.y;
         Run("wait 0.2");
         Assert.True(P.transform.position.y < y && P.transform.position.y > y - 1, "slides slowly down the wall");
-        float x = P.transform.position.x;
+        float x = X;
         Run("tap k");
         Assert.Contains("PlayerWallJumpState", Line);
         Assert.Contains("facing right", Line);
         Run("wait 0.2");
-        Assert.True(P.transform.position.x > x + 0.5f && P.transform.position.y > y);
+        Assert.True(X > x + 0.5f && P.transform.position.y > y);
         Run("release a", "wait 2");
         Is<PlayerIdleState>();
     }
@@ -141,53 +104,53 @@ public class PlayerTests : IDisposable
     [Fact]
     public void Falling_below_minus_200_returns_to_the_nearest_lit_candle()
     {
-        Play();
+        NewGame();
         Run("hold a 1.5");
-        Assert.Contains("object Candle1 (-10.00, -0.80)  lit", game.Show());
+        Assert.Contains("object Candle1 (-10.00, -0.80)  lit", Screen);
         // under the low ceiling crouched, then on into the pit
         Run("hold d 3.5", "press s", "hold d 1.5", "release s", "hold d 4.5");
         Assert.True(P.transform.position.y < -2, "falls into the pit");
         Run("wait 6");
-        Assert.InRange(P.transform.position.x, -10.5f, -9.5f);
+        Assert.InRange(X, -10.5f, -9.5f);
         Assert.Contains("PlayerIdleState", Line);
     }
 
     [Fact]
     public void Dashes_once_unlocked_with_its_sword_time_and_clone_variants()
     {
-        Play(1000);
+        Saved(1000);
         Run("tap l", "wait 0.3");
-        Assert.Equal(0, P.transform.position.x, 2);
+        Assert.Equal(0, X, 2);
 
         Tree("Dash");
         Assert.Contains("souls 950", Line);
         Run("tap l");
         Assert.Contains("PlayerDashState", Line);
         Run("wait 0.3");
-        Assert.InRange(P.transform.position.x, 3.5f, 5);
+        Assert.InRange(X, 3.5f, 5);
         Is<PlayerIdleState>();
 
         Tree("SwordTimeDash");
         Assert.Equal(DashType.SwordTime, Skills.dash.dashType);
         Run("wait 1", "tap l", "wait 0.3");
-        Assert.InRange(P.transform.position.x, 8, 10);
+        Assert.InRange(X, 8, 10);
 
         Tree("SwordTimeDash right", "CloneDash");
         Assert.Equal(DashType.Clone, Skills.dash.dashType);
         Run("wait 1", "tap l");
-        Assert.Contains("object Clone(Clone) (9.", game.Show());
+        Assert.Contains("object Clone(Clone) (9.", Screen);
         Run("wait 6");
-        Assert.DoesNotContain("Clone(Clone)", game.Show());
+        Assert.DoesNotContain("Clone(Clone)", Screen);
     }
 
     [Fact]
     public void A_sword_time_dash_sends_the_enemies_nearby_into_their_past()
     {
-        Play(1000);
+        Saved(1000);
         Tree("Dash", "SwordTimeDash");
         ToTheEnemies();
         Run("tap l");
-        Assert.Contains("object Past Crystal(Clone)", game.Show());
+        Assert.Contains("object Past Crystal(Clone)", Screen);
         var past = UnityEngine.Object.FindObjectsOfType<SwordTime_Skill_Controller>();
         Assert.All(past, p => Assert.Contains(p.enemy, Enemies));
     }
@@ -195,13 +158,13 @@ public class PlayerTests : IDisposable
     [Fact]
     public void Slides_out_of_a_dash_and_stays_crouched_while_the_key_is_held()
     {
-        Play(1000);
+        Saved(1000);
         Tree("Dash");
         Run("tap l", "press s");
         Assert.Contains("PlayerSlideState", Line);
         Run("wait 0.4");
         Assert.Contains("PlayerKeepDownState", Line);
-        Assert.InRange(P.transform.position.x, 4, 7);
+        Assert.InRange(X, 4, 7);
         Run("release s");
         Assert.Contains("PlayerIdleState", Line);
     }
@@ -209,10 +172,10 @@ public class PlayerTests : IDisposable
     [Fact]
     public void Aims_and_throws_each_sword_type()
     {
-        Play(1000);
+        Saved(1000);
         Run("hold u 0.3");
         Is<PlayerIdleState>();
-        Assert.DoesNotContain("Sword(Clone)", game.Show());
+        Assert.DoesNotContain("Sword(Clone)", Screen);
 
         foreach (var (unlock, type) in new[] { (new[] { "WoodSword", "InfSword" }, SwordType.InfSword),
             (new[] { "InfSword right", "LightingSword" }, SwordType.LightingSword), (new[] { "LightingSword right", "BounceSword" }, SwordType.BounceSword) })
@@ -236,7 +199,7 @@ public class PlayerTests : IDisposable
     [Fact]
     public void Catches_the_bounce_sword_when_it_comes_back()
     {
-        Play(1000);
+        Saved(1000);
         Tree("WoodSword", "BounceSword");
         ToTheEnemies();
         Run("hold u 0.2");
@@ -250,7 +213,7 @@ public class PlayerTests : IDisposable
         Assert.Contains(Enemies, e => e.stats.currentHealth < e.stats.maxHealth.GetValue());
         Run("wait 0.5");
         Is<PlayerIdleState>();
-        Assert.DoesNotContain("Sword(Clone)", game.Show());
+        Assert.DoesNotContain("Sword(Clone)", Screen);
     }
 
     [Theory]
@@ -259,13 +222,13 @@ public class PlayerTests : IDisposable
     [InlineData("Fired")]
     public void Throws_a_crystal_of_each_element_at_the_nearest_enemy(string _element)
     {
-        Play(1000);
+        Saved(1000);
         ToTheEnemies();
         Run("tap e");
-        Assert.DoesNotContain("Crystal(Clone)", game.Show());
+        Assert.DoesNotContain("Crystal(Clone)", Screen);
         Tree("CrystalOre", _element);
         Run("wait 0.1", "tap e");
-        Assert.Contains("object Crystal(Clone)", game.Show());
+        Assert.Contains("object Crystal(Clone)", Screen);
         Assert.Equal(-1, Skills.crystal.currentIndex);
         var target = Skills.crystal.targets.Single();
         var crystal = UnityEngine.Object.FindObjectsOfType<CryStal_Skill_Controller>().Single();
@@ -281,7 +244,7 @@ public class PlayerTests : IDisposable
     [Fact]
     public void Crystal_skill_unlocks_an_element_and_colours_the_head_crystals()
     {
-        Play(1000);
+        Saved(1000);
         Tree("CrystalOre", "Frozen");
         Run("wait 2.5");
         Assert.Equal(ElementsType.Frozen, Skills.crystal.elementsType);
@@ -296,17 +259,17 @@ public class PlayerTests : IDisposable
     [Fact]
     public void Blackhole_hides_the_player_then_shrinks_away()
     {
-        Play(1000);
+        Saved(1000);
         Run("tap r");
         Is<PlayerIdleState>();
         Tree("Blackhole");
         Run("tap r", "wait 0.5");
         Assert.Contains("PlayerBlackholeState", Line);
-        Assert.Contains("object Blackhole(Clone)", game.Show());
+        Assert.Contains("object Blackhole(Clone)", Screen);
         Assert.False(P.anim.gameObject.activeSelf);
         Run("wait 6");
         Assert.Contains("PlayerIdleState", Line);
-        Assert.DoesNotContain("Blackhole(Clone)", game.Show());
+        Assert.DoesNotContain("Blackhole(Clone)", Screen);
         Assert.True(P.anim.gameObject.activeSelf);
         Assert.False(Skills.blackhole.SkillReady());
     }
@@ -314,7 +277,7 @@ public class PlayerTests : IDisposable
     [Fact]
     public void The_flask_equipped_from_the_character_panel_heals_then_cools_down()
     {
-        Play(0, 200);
+        Saved(0, 200);
         Run("tap 1");
         Assert.Contains("health 200/500", Line);
         Run("tap c", "click Canvas/Character/Stash/Slot1", "tap c");
@@ -331,7 +294,7 @@ public class PlayerTests : IDisposable
     [Fact]
     public void Damage_follows_its_kind_defense_resistance_critical_miss_and_fragility()
     {
-        Play();
+        NewGame();
         var nature = NaturalManager.instance.naturalStats;
         var target = P.playerStats;
         int Hit(DamageKind _kind, float _rate, int _damage)
@@ -369,7 +332,7 @@ public class PlayerTests : IDisposable
     [Fact]
     public void Ailments_wear_off_after_their_duration_and_react_with_each_other()
     {
-        Play();
+        NewGame();
         var stats = P.playerStats;
         var nature = NaturalManager.instance;
 

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -7,52 +6,11 @@ using Object = UnityEngine.Object;
 
 // What the player meets in "Whispering Meadows": items, the chest, the villagers, the cat, the merchant and the background,
 // played from the main menu with keys and clicks.
-public class WorldTests : IDisposable
+public class WorldTests : Play
 {
-    readonly string dir = Path.Combine(Path.GetTempPath(), "world-" + Guid.NewGuid().ToString("N"));
-    Game game;
-
-    public void Dispose()
-    {
-        if (Directory.Exists(dir)) Directory.Delete(dir, true);
-    }
-
     #region Playing
-    // slot 1 from the main menu: a new game, or the game saved there
-    void Play()
-    {
-        game = new Game(dir);
-        Run("click Canvas/MainMenu/StartGame/Button", "click Canvas/MainMenu/Archives/Slot1");
-        game.Wait(3);
-        Assert.StartsWith("Whispering Meadows", Screen);
-    }
-
-    // saved from the options panel, which goes back to the menu, then continued
-    void SaveAndContinue()
-    {
-        Run("tap x", "click Canvas/Options/Save");
-        game.Wait(1);
-        Run("click Canvas/MainMenu/StartGame/Button", "click Canvas/MainMenu/Archives/Slot1");
-        game.Wait(3);
-    }
-
-    void Run(params string[] _lines)
-    {
-        foreach (var line in _lines) Assert.Equal("", game.Run(line));
-    }
-
-    string Screen => game.Show();
-    static Player P => PlayerManager.instance.player;
-    static float X => P.transform.position.x;
     static Inventory Bag => Inventory.instance;
     static string[] Names(System.Collections.Generic.IEnumerable<InventoryItem> _items) => _items.Select(i => i.data.itemName).ToArray();
-    static ItemObject[] Lying(string _item) => Object.FindObjectsOfType<ItemObject>().Where(i => i.name == "Item Object-" + _item).ToArray();
-
-    bool Until(Func<bool> _condition, float _seconds)
-    {
-        for (int i = 0; i < _seconds * 60 && !_condition(); i++) game.Wait(Game.FrameTime);
-        return _condition();
-    }
 
     // the move key held until the player is at x, crouching under the low ceiling (x 14..22)
     void WalkTo(float _x)
@@ -90,7 +48,7 @@ public class WorldTests : IDisposable
             game.Wait(0.07f);
         }
         Assert.True(gril.stats.isDead);
-        Assert.Equal(50, PlayerManager.instance.soulAmount);
+        Assert.Equal(50, Souls);
     }
 
     // the three materials lying near the start make a Thunder Blade at the craft panel
@@ -104,7 +62,7 @@ public class WorldTests : IDisposable
     [Fact]
     public void Walking_over_items_picks_them_up()
     {
-        Play();
+        NewGame();
         Assert.Equal(2, Lying("Iron Ore").Length);
         WalkTo(-3.6f);
         Assert.DoesNotContain("Item Object-Iron Ore", Screen);
@@ -118,7 +76,7 @@ public class WorldTests : IDisposable
     [Fact]
     public void A_full_stash_bounces_the_next_equipment()
     {
-        Play();
+        NewGame();
         WalkTo(-37.6f);
         Assert.Equal(8, Bag.equipmentStash.Count);
         Run("tap c");
@@ -136,7 +94,7 @@ public class WorldTests : IDisposable
     [Fact]
     public void Equipping_and_unequipping_shows_in_the_stat_panel()
     {
-        Play();
+        NewGame();
         WalkTo(-32.7f);
         Assert.Equal(new[] { "Flask", "Ember Sword", "Vital Armor" }, Names(Bag.equipmentStash));
         Run("tap c");
@@ -158,7 +116,7 @@ public class WorldTests : IDisposable
     [Fact]
     public void An_item_clicked_with_the_throw_key_held_is_thrown_in_front()
     {
-        Play();
+        NewGame();
         WalkTo(-32.7f);
         Run("tap c", "press leftCtrl", "click Canvas/Character/Stash/Slot2", "release leftCtrl", "tap c");
         Assert.Equal(new[] { "Flask", "Vital Armor" }, Names(Bag.equipmentStash));
@@ -169,30 +127,9 @@ public class WorldTests : IDisposable
     }
 
     [Fact]
-    public void The_flask_heals_then_cools_down()
-    {
-        Play();
-        WalkTo(-32.7f);
-        Run("tap c", "click Canvas/Character/Stash/Slot1", "click Canvas/Character/Stash/Slot2", "tap c");
-        Assert.Contains("health 500/600", Screen);
-        Assert.Contains("Canvas/HUD/Skills/Flask/Count: \"1\"", Screen);
-        Run("tap 1");
-        Assert.Contains("health 600/600", Screen);
-        Assert.DoesNotContain("Canvas/HUD/Skills/Flask/Count", Screen);
-        // the armor off and on again leaves room to heal; the flask is still cooling down
-        Run("tap c", "click Canvas/Character/CurrentEquipment/Armor", "click Canvas/Character/Stash/Slot2", "tap c");
-        Assert.Contains("health 500/600", Screen);
-        Run("tap 1");
-        Assert.Contains("health 500/600", Screen);
-        game.Wait(5);
-        Run("tap 1");
-        Assert.Contains("health 600/600", Screen);
-    }
-
-    [Fact]
     public void The_armor_effect_fires_when_health_changes()
     {
-        Play();
+        NewGame();
         WalkTo(-32.7f);
         Run("tap c", "click Canvas/Character/Stash/Slot1", "click Canvas/Character/Stash/Slot2");
         Assert.Contains("Canvas/Character/Stats/Defense: \"30\"", Screen);
@@ -207,7 +144,7 @@ public class WorldTests : IDisposable
     [Fact]
     public void The_weapon_effect_fires_on_attack()
     {
-        Play();
+        NewGame();
         CraftThunderBlade();
         Run("tap c", "click Canvas/Character/Stash/Slot2", "tap c");
         Assert.Equal("Thunder Blade", Bag.GetEquipmentByType(EquipmentType.Weapon).itemName);
@@ -229,11 +166,11 @@ public class WorldTests : IDisposable
     [Fact]
     public void The_amulet_fires_on_dash_and_the_frost_sword_on_the_attack_after_it()
     {
-        Play();
+        NewGame();
         WalkTo(-34.7f);
         KillGril();
         WalkTo(8);
-        Run("tap b", "click Canvas/SkillTree/Dash", "tap b");
+        Tree("Dash");
         Run("tap c", "click Canvas/Character/Stash/Slot4", "click Canvas/Character/Stash/Slot4");
         Assert.Equal("Nature Amulet", Bag.GetEquipmentByType(EquipmentType.Amulet).itemName);
         Assert.Equal("Frost Flame Sword", Bag.GetEquipmentByType(EquipmentType.Weapon).itemName);
@@ -250,7 +187,7 @@ public class WorldTests : IDisposable
     [Fact]
     public void Crafting_takes_the_materials_and_refuses_without_them()
     {
-        Play();
+        NewGame();
         Run("tap v", "click Canvas/Craft/Slots/ThunderBlade");
         Assert.Contains("Canvas/Craft/CraftWindow/Name: \"Thunder Blade\"", Screen);
         Assert.Contains("Canvas/Craft/CraftWindow/Material1/Amount: \"2\"", Screen);
@@ -269,7 +206,7 @@ public class WorldTests : IDisposable
     [Fact]
     public void Tooltips_describe_items_materials_and_stats()
     {
-        Play();
+        NewGame();
         WalkTo(-3.6f);
         Run("tap c", "hover Canvas/Character/Stash/Slot1");
         Assert.Contains("Canvas/ItemToolTip/Name: \"Flask\"", Screen);
@@ -289,7 +226,7 @@ public class WorldTests : IDisposable
     [Fact]
     public void The_chest_opens_once_drops_its_items_and_stays_open_after_a_save()
     {
-        Play();
+        NewGame();
         WalkTo(-28.5f);
         var chest = Object.FindObjectOfType<Chest>(false);
         Assert.Equal(3, Materials());
@@ -315,7 +252,7 @@ public class WorldTests : IDisposable
     [Fact]
     public void Talking_pages_through_the_lines_and_is_remembered()
     {
-        Play();
+        NewGame();
         WalkTo(-12.2f);
         Run("tap f");
         Assert.Contains("Canvas/Talk/MessageBox/Name: \"Lily\"", Screen);
@@ -339,7 +276,7 @@ public class WorldTests : IDisposable
     [Fact]
     public void The_cat_stops_plays_its_interaction_and_walks_on()
     {
-        Play();
+        NewGame();
         var cat = Object.FindObjectOfType<AniminalNPC>(false);
         Run("press a");
         Assert.True(Until(() => cat.isAttracted, 6));
@@ -358,7 +295,7 @@ public class WorldTests : IDisposable
     [Fact]
     public void The_wanderer_turns_to_the_player()
     {
-        Play();
+        NewGame();
         var wanderer = Object.FindObjectsOfType<MovableNPC>().Single(n => !(n is AniminalNPC));
         Run("press a");
         Assert.True(Until(() => X < wanderer.transform.position.x - 0.8f, 6));
@@ -373,14 +310,16 @@ public class WorldTests : IDisposable
     [Fact]
     public void The_shop_opens_paused_sells_for_souls_and_lets_the_game_go_on()
     {
-        Play();
+        NewGame();
         KillGril();
         WalkTo(-5.6f);
         int shards = Bag.materialStash.Single(i => i.data.itemName == "Crystal Shard").stackSize;
         Run("tap g");
         Assert.Contains("paused", Screen.Split('\n')[0]);
-        Assert.Contains("Canvas/Shop/Goods/GoodsSlot(Clone)/Name: \"Nature Amulet\"", Screen);
         Assert.Contains("Canvas/Shop/Window/Name: \"Frost Flame Sword\"", Screen);
+        Assert.Contains("Canvas/Shop/Goods/GoodsSlot(Clone)[2]/Name: \"Nature Amulet\"", Screen);
+        Run("click Canvas/Shop/Goods/GoodsSlot(Clone)[2]");
+        Assert.Contains("Canvas/Shop/Window/Name: \"Nature Amulet\"", Screen);
         Run("click Canvas/Shop/Tabs/Materials");
         Assert.Contains("Canvas/Shop/Window/Name: \"Crystal Shard\"", Screen);
         Assert.Contains("Canvas/Shop/Window/Cost: \"Cost: 50\"", Screen);
@@ -402,7 +341,7 @@ public class WorldTests : IDisposable
     [Fact]
     public void The_background_layers_follow_the_camera()
     {
-        Play();
+        NewGame();
         WalkTo(10);
         float cam = Camera.main.transform.position.x;
         Assert.True(cam > 9.9f);

@@ -18,19 +18,8 @@ public static class Bosses
     }
 
     #region Clips
-    static (string, float, bool, ClipEvent[]) Loop(string _param) => (_param, 1f, true, null);
-
-    // a clip that ends its state: AnimationTrigger at its end
-    static (string, float, bool, ClipEvent[]) Once(string _param, float _length, params ClipEvent[] _events) =>
-        (_param, _length, false, _events.Append(B.Ev(_length, "AnimationTrigger")).ToArray());
-
-    static (string, float, bool, ClipEvent[]) Attack(string _param) => Once(_param, 1f, B.Ev(0.2f, "OpenCounterAttackWindow"),
-        B.Ev(0.5f, "AttackTrigger"), B.Ev(0.6f, "CloseCounterAttackWindow"), B.Ev(0.95f, "AttackCome2CoolDown"));
-
-    static (string, float, bool, ClipEvent[]) Dead(string _param) => Once(_param, 1f, B.Ev(0.1f, "EnterDeadAnimation"));
-
     // the sword throw of Tressis and the shades: prepare, wait, then release the sword
-    static (string, float, bool, ClipEvent[]) SwordSkill(string _param) => Once(_param, 1.2f, B.Ev(0.1f, "SkillOnePreparingSound"),
+    static (string, float, bool, ClipEvent[]) SwordSkill(string _param) => B.Once(_param, 1.2f, B.Ev(0.1f, "SkillOnePreparingSound"),
         B.Ev(0.4f, "SkillOneWaitSound"), B.Ev(0.7f, "SkillOneReleaseSound"), B.Ev(0.7f, "SkillOneTrigger"));
 
     // KuiLong's five hits: each moves him by skillTwoPosition beside the player, then strikes
@@ -46,11 +35,11 @@ public static class Bosses
     {
         var go = B.EnemyBody(typeof(KuiLongAnimationTriggers), _level.world, "KuiLong", _x, new Vector2(1.4f, 2.6f),
             new[] { "SkilFifthAttackTransportSound", "SkillFifthAttackSound", "CallBlueFireSound" },
-            Loop("A_Idle"), Once("A_Skill", 1.2f, B.Ev(0.6f, "CallBlueFire")), Once("A_Revive", 1.5f),
+            B.Loop("A_Idle"), B.Once("A_Skill", 1.2f, B.Ev(0.6f, "CallBlueFire")), B.Once("A_Revive", 1.5f),
             ("isReviveLargeAttack", 0.5f, false, new[] { B.Ev(0.05f, "BlueFireFadeIn") }),
-            Loop("B_Idle"), Loop("B_Move"), Attack("B_Attack"), Once("B_Skill_2", 2.2f, FiveHits()),
-            Once("B_LargeAttack", 1.2f, B.Ev(0.8f, "SkillLargeAttack")), Once("B_FadeAway", 0.5f), Once("B_FadeIn", 0.5f),
-            Once("B_Stun", 1.5f), Dead("B_Dead"));
+            B.Loop("B_Idle"), B.Loop("B_Move"), B.Attack("B_Attack"), B.Once("B_Skill_2", 2.2f, FiveHits()),
+            B.Once("B_LargeAttack", 1.2f, B.Ev(0.8f, "SkillLargeAttack")), B.Once("B_FadeAway", 0.5f), B.Once("B_FadeIn", 0.5f),
+            B.Once("B_Stun", 1.5f), B.Dead("B_Dead"));
         B.EnemyStats<KuiLongStats>(_level, go, 300, 40, 10).fadeAwayHealthChange = 50;
         B.Enemy<KuiLong>(_level, go, "PlaceOfCultivation-KuiLong", EnemyType.Boss, 3f, ("enemyName", "KuiLong"), ("playerCheckDistance", 10f),
             ("knockBackPower", new Vector2(0, 0)), ("attackCheckRadius", 1.3f), ("skilFifthAttackTransportSound", Sound(go, "SkilFifthAttackTransportSound")),
@@ -71,7 +60,7 @@ public static class Bosses
     static GameObject BlueFire(Level _level)
     {
         var go = B.EnemyBody(typeof(BlueFireAnimationTriggers), null, "Blue Fire", 0, new Vector2(0.8f, 1.4f), null,
-            Once("C_FadeIn", 0.5f), Loop("C_Idle"), Loop("C_Move"), Attack("C_Attack"), Once("C_FadeAway", 0.5f), Dead("C_Dead"));
+            B.Once("C_FadeIn", 0.5f), B.Loop("C_Idle"), B.Loop("C_Move"), B.Attack("C_Attack"), B.Once("C_FadeAway", 0.5f), B.Dead("C_Dead"));
         B.EnemyStats<EnemyStats>(_level, go, 100, 20, 5);
         B.Enemy<BlueFire>(_level, go, "", EnemyType.Elite, 2.5f, ("blueFireIdleDuration", 0.5f), ("fadeAwayDuration", 2f),
             ("fadeInDamageAvoidanceImprove", 30), ("fadeInDamageAvoidanceImproveDuration", 2f));
@@ -85,9 +74,9 @@ public static class Bosses
     {
         var go = B.EnemyBody(typeof(TressisAnimationTriggers), _level.world, "Tressis", _x, new Vector2(1.2f, 2.4f),
             new[] { "SkillOnePreparingSound", "SkillOneWaitSound", "SkillOneReleaseSound", "SkillTwoSound", "FlowerHitPlayerSound", "HitTheresaSound" },
-            Loop("C1_Idle"), Loop("C1_Move"), Attack("C1_Attack"), SwordSkill("C1_SkillOne"),
-            Once("C1_SkillTwo", 1f, B.Ev(0.3f, "SkillTwoSound"), B.Ev(0.5f, "SkillTwoTrigger")), Loop("C1_Stun"),
-            Once("C1_Revive", 2f, B.Ev(1f, "EnterSecondPhase")), Loop("C2_Skill"), Dead("C2_Dead"));
+            B.Loop("C1_Idle"), B.Loop("C1_Move"), B.Attack("C1_Attack"), SwordSkill("C1_SkillOne"),
+            B.Once("C1_SkillTwo", 1f, B.Ev(0.3f, "SkillTwoSound"), B.Ev(0.5f, "SkillTwoTrigger")), B.Loop("C1_Stun"),
+            B.Once("C1_Revive", 2f, B.Ev(1f, "EnterSecondPhase")), B.Loop("C2_Skill"), B.Dead("C2_Dead"));
         B.EnemyStats<EnemyStats>(_level, go, 400, 45, 15);
         return B.Enemy<Tressis>(_level, go, "CastleMystery-Tressis", EnemyType.Boss, 2.5f, ("enemyName", "Tressis"), ("playerCheckDistance", 10f),
             ("attackCheckRadius", 1.2f), ("skillOnePreparingSound", Sound(go, "SkillOnePreparingSound")),
@@ -104,9 +93,9 @@ public static class Bosses
     static Theresa Theresa(Level _level, float _x, GameObject _hit, GameObject _sword)
     {
         var go = B.EnemyBody(typeof(TheresaAnimationTriggers), _level.world, "Theresa", _x, new Vector2(1f, 2.2f), new[] { "SkillOneSound", "SkillTwoSound" },
-            Loop("C1_Idle"), Once("C1_SkillOne", 1f, B.Ev(0.5f, "SkillOneTrigger")),
-            Once("C1_SkillTwo", 1f, B.Ev(0.3f, "SkillTwoSound"), B.Ev(0.5f, "SkillTwoTrigger")),
-            Once("C1_Revive", 2f, B.Ev(1f, "EnterSecondPhase"), B.Ev(1.5f, "CallTheSurvivalOfCivilization")), Loop("C2_Skill"), Dead("C2_Dead"));
+            B.Loop("C1_Idle"), B.Once("C1_SkillOne", 1f, B.Ev(0.5f, "SkillOneTrigger")),
+            B.Once("C1_SkillTwo", 1f, B.Ev(0.3f, "SkillTwoSound"), B.Ev(0.5f, "SkillTwoTrigger")),
+            B.Once("C1_Revive", 2f, B.Ev(1f, "EnterSecondPhase"), B.Ev(1.5f, "CallTheSurvivalOfCivilization")), B.Loop("C2_Skill"), B.Dead("C2_Dead"));
         B.EnemyStats<EnemyStats>(_level, go, 300, 40, 5).damageKind = DamageKind.Magic;
         // the shades' places: she turns their parent back whenever she turns, so they keep their spots in the hall
         var places = B.Obj("ShadePlaces", go, 0, -0.2f);
@@ -124,7 +113,7 @@ public static class Bosses
     {
         var go = B.EnemyBody(typeof(ShadeAnimationTriggers), null, "Shade", 0, new Vector2(0.8f, 1.8f),
             new[] { "SkillOnePreparingSound", "SkillOneWaitSound", "SkillOneReleaseSound" },
-            Once("Start", 0.8f), Loop("Idle"), SwordSkill("SkillOne"), Dead("Dead"));
+            B.Once("Start", 0.8f), B.Loop("Idle"), SwordSkill("SkillOne"), B.Dead("Dead"));
         B.EnemyStats<EnemyStats>(_level, go, 100, 30, 5);
         B.Enemy<Shade>(_level, go, "", EnemyType.Elite, 0f, ("knockBackPower", new Vector2(0, 0)),
             ("skillOnePreparingSound", Sound(go, "SkillOnePreparingSound")),
@@ -150,7 +139,7 @@ public static class Bosses
     {
         var go = B.Obj("Tressis Flower");
         B.Renderer(go);
-        Circle(go, 0.4f);
+        B.Circle(go, 0.4f);
         B.Anim(B.Obj("Light", go), ("LightFadeOut", 0.5f, false, null));
         B.Add<TressisFlower_Controller>(go, ("moveSpeed", 4f), ("colorGettingSpeed", 2f), ("colorLosingSpeed", 2f));
         return B.Prefab(go);
@@ -158,7 +147,7 @@ public static class Bosses
 
     static GameObject TheresaMagic()
     {
-        var go = Ball("Theresa Magic", 0.5f);
+        var go = B.Ball("Theresa Magic", 0.5f);
         B.Add<TheresaMagic_Controller>(go, ("hitPlayerSound", B.Sound(go, "HitPlayerSound")), ("maxSize", 4f), ("growSpeed", 2f), ("shrinkSpeed", 3f));
         return B.Prefab(go);
     }
@@ -166,7 +155,7 @@ public static class Bosses
     // rises between the two, and each cast grows larger until it reaches the player
     static GameObject Civilization()
     {
-        var magic = Ball("Civilization Magic", 1.5f);
+        var magic = B.Ball("Civilization Magic", 1.5f);
         B.Add<CivilizationMagic_Controller>(magic, ("hitPlayerSound", B.Sound(magic, "HitPlayerSound")), ("growSpeed", 2f), ("shrinkSpeed", 3f));
         var go = B.Obj("Civilization");
         B.Renderer(go);
@@ -175,22 +164,6 @@ public static class Bosses
             ("hit", B.HitPrefab("Civilization Hit")), ("skillCooldown", 3f), ("skillBaseRate", 0.5f), ("maxImprovedTimes", 8),
             ("onceSkillIncreasedRate", 0.1f), ("civilizationMagicPrefab", B.Prefab(magic)), ("colorGettingSpeed", 1f), ("colorLosingSpeed", 1f));
         return B.Prefab(go);
-    }
-
-    static GameObject Ball(string _name, float _radius)
-    {
-        var go = B.Obj(_name);
-        go.transform.localScale = new Vector3(0.2f, 0.2f, 1);
-        B.Renderer(go);
-        Circle(go, _radius);
-        return go;
-    }
-
-    static void Circle(GameObject _go, float _radius)
-    {
-        var c = _go.AddComponent<CircleCollider2D>();
-        c.radius = _radius;
-        c.isTrigger = true;
     }
     #endregion
 }

@@ -19,11 +19,11 @@ public static class PlayerBuilder
         var model = B.Obj("Animator", go);
         B.Renderer(model, "Player");
         model.AddComponent<PlayerAnimationTriggers>();
-        B.Anim(model, Loop("Idle"), Loop("Move"), Loop("KeepDown"), Loop("Jump"), Loop("Dash"), Loop("Slide"), Loop("WallSlide"),
+        B.Anim(model, B.Loop("Idle"), B.Loop("Move"), B.Loop("KeepDown"), B.Loop("Jump"), B.Loop("Dash"), B.Loop("Slide"), B.Loop("WallSlide"),
             ("Attack", 0.45f, false, new[] { B.Ev(0.1f, "SwordSound"), B.Ev(0.2f, "AttackTrigger"), B.Ev(0.44f, "AnimationFinishTrigger") }),
-            Loop("CounterAttack"),
+            B.Loop("CounterAttack"),
             ("SuccesfulCounterAttack", 0.5f, false, new[] { B.Ev(0.05f, "CounterAttackSuccessful"), B.Ev(0.49f, "AnimationFinishTrigger") }),
-            Loop("AimSword"), ("!AimSword", 0.3f, false, new[] { B.Ev(0.1f, "ThrowSword") }),
+            B.Loop("AimSword"), ("!AimSword", 0.3f, false, new[] { B.Ev(0.1f, "ThrowSword") }),
             ("CatchSword", 0.3f, false, null), ("Dead", 1f, false, null));
 
         Transform T(string _name, float _x, float _y) => B.Obj(_name, go, _x, _y).transform;
@@ -37,7 +37,7 @@ public static class PlayerBuilder
             heads.Add(head);
             stacks.Add(B.Obj("Stack", head));
         }
-        HealthBar(go);
+        B.HealthBar(go, 1.3f);
 
         var player = B.Add<Player>(go, ("moveSpeed", 7f), ("attackCheck", T("AttackCheck", 1, 0)), ("attackCheckRadius", 0.8f),
             ("groundCheck", T("GroundCheck", 0, -0.9f)), ("groundCheckDistance", 0.25f), ("wallCheck", T("WallCheck", 0, 0)), ("wallCheckDistance", 0.6f),
@@ -72,35 +72,10 @@ public static class PlayerBuilder
         B.Set(skills.GetComponent<Skill_Clone>(), ("clonePrefab", Clone(enemy)));
         var hole = B.Obj("Blackhole");
         B.Renderer(hole);
-        Circle(hole, 0.5f);
+        B.Circle(hole, 0.5f);
         hole.AddComponent<Blackhole_Skill_Controller>();
         B.Set(skills.GetComponent<Skill_Blackhole>(), ("blackholePrefab", B.Prefab(hole)));
         _level.pastCrystalPrefab = PastCrystal();
-    }
-
-    static (string, float, bool, ClipEvent[]) Loop(string _param) => (_param, 1f, true, null);
-
-    static void Circle(GameObject _go, float _radius)
-    {
-        var c = _go.AddComponent<CircleCollider2D>();
-        c.radius = _radius;
-        c.isTrigger = true;
-    }
-
-    // health bar over the head: a white then a red slider, and the six ailment slots
-    static void HealthBar(GameObject _go)
-    {
-        var bar = B.UI("HealthBar", _go, 0, 1.3f, 1.2f, 0.15f);
-        B.Slider(bar, "White");
-        B.Slider(bar, "Red");
-        for (int i = 0; i < 6; i++)
-        {
-            var img = B.Image(bar, "Element" + (i + 1), i * 0.2f - 0.5f, 0.2f, 0.2f, 0.2f);
-            B.Add<ElementsPresentSlot_UI>(img.gameObject, ("elementsImage", img));
-        }
-        var sprites = new List<Sprite>();
-        foreach (var s in new[] { "Frozen", "Thunder", "Fire", "Melt", "Superconductivity", "Overload" }) sprites.Add(B.Sprite(s));
-        B.Add<HealthBar_UI>(bar, ("statsSprites", sprites), ("elementsPresentSlots", new List<ElementsPresentSlot_UI>()));
     }
 
     // the "Control" map, each action wired as Invoke Unity Events does (started, performed, canceled), and "Rebinding"
@@ -133,7 +108,7 @@ public static class PlayerBuilder
     {
         var go = B.Obj("Sword");
         B.Body(go, 0);
-        Circle(go, 0.3f);
+        B.Circle(go, 0.3f);
         var model = B.Obj("Animator", go);
         B.Renderer(model, "Sword");
         B.Anim(model, ("Rotation", 0.3f, true, null));
@@ -174,7 +149,7 @@ public static class PlayerBuilder
     {
         var go = B.Obj("Crystal");
         B.Body(go, 0);
-        Circle(go, 0.2f);
+        B.Circle(go, 0.2f);
         var model = B.Obj("Animator", go);
         B.Renderer(model, "Crystal");
         B.Anim(model, ("Frozen", 0.5f, false, null), ("Thundered", 0.5f, false, null), ("Fired", 0.5f, false, null));
