@@ -202,4 +202,13 @@ public class MenuTests : Play
         game.Wait(1);
         Assert.Contains("Canvas/HUD/Skills/Dash/Count: \"1\"", Screen);
     }
+
+    [Fact]
+    public void The_crystal_count_on_the_HUD_stops_at_its_storage()
+    {
+        Saved(1000, _x: 5, _y: 0);
+        Tree("CrystalOre", "Frozen");
+        game.Wait(1);
+        Assert.Contains("Canvas/HUD/Skills/Crystal/Count: \"1\"", Screen);
+    }
 }

@@ -1,44 +1,12 @@
-using System;
 using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
 // Saving and continuing: the save file's rules, the sign that saves on its way out, and a game saved from the options.
-public class SaveTests : IDisposable
+public class SaveTests : Play
 {
-    readonly string dir = Path.Combine(Path.GetTempPath(), "save-" + Guid.NewGuid().ToString("N"));
-    Game game;
-
-    public void Dispose()
-    {
-        if (Directory.Exists(dir)) Directory.Delete(dir, true);
-    }
-
-    static Player P => PlayerManager.instance.player;
     GameData Slot1 => new FileDataHandler(dir, "save1.json", false).Load();
-
-    void Run(params string[] _lines)
-    {
-        foreach (var line in _lines) Assert.Equal("", game.Run(line));
-    }
-
-    // slot 1 picked in the main menu, then the level given time to load
-    void Continue()
-    {
-        Run("click Canvas/MainMenu/StartGame/Button", "click Canvas/MainMenu/Archives/Slot1");
-        game.Wait(3);
-    }
-
-    // a game saved in "Whispering Meadows" at x with these souls and health, continued from the main menu
-    void Saved(float _x, int _souls = 0, int _health = 500)
-    {
-        new FileDataHandler(dir, "save1.json", false).Save(new GameData { saveFileName = "save1.json", sceneName = "Whispering Meadows",
-            lastPlayedTime = "2025/1/1 12:00:00", soulAmount = _souls, currentPlayerHealth = _health, exitPosition = new Vector2(_x, -1) });
-        game = new Game(dir);
-        Continue();
-        Assert.StartsWith("Whispering Meadows", game.Show());
-    }
 
     [Theory]
     [InlineData(false)]
@@ -85,14 +53,14 @@ public class SaveTests : IDisposable
     [Fact]
     public void A_sign_saves_and_changes_the_scene_placing_the_player_at_the_sign_back()
     {
-        Saved(107);
+        Saved(0, _x: 107);
         Run("hold d 0.5");
-        Assert.Contains("to Place of Cultivation  head out shown", game.Show());
+        Assert.Contains("to Place of Cultivation  head out shown", Screen);
         Run("tap f");
         game.Wait(1);
-        Assert.StartsWith("Place of Cultivation", game.Show());
-        var back = UnityEngine.Object.FindObjectsOfType<Sign>().Single(s => s.targetSceneName == "Whispering Meadows");
-        Assert.Equal(back.transform.position.x, P.transform.position.x, 1);
+        Assert.StartsWith("Place of Cultivation", Screen);
+        var back = Object.FindObjectsOfType<Sign>().Single(s => s.targetSceneName == "Whispering Meadows");
+        Assert.Equal(back.transform.position.x, X, 1);
 
         var data = Slot1;
         Assert.Equal("Whispering Meadows", data.sceneName);
@@ -104,27 +72,27 @@ public class SaveTests : IDisposable
     [Fact]
     public void Saving_from_the_options_and_continuing_keeps_what_was_saved()
     {
-        Saved(0, 1000, 200);
-        Run("tap b", "click Canvas/SkillTree/Dash", "tap b");                             // 50 souls spent
+        Saved(1000, 200);
+        Tree("Dash");                                                                     // 50 souls spent
         Run("tap c", "click Canvas/Character/Stash/Slot1", "tap c", "tap 1");             // the flask equipped and drunk
         Run("hold a 1.5");                                                                // over the materials to the candle
         Run("tap x", "slider Canvas/Options/SFXVolume 0.1", "slider Canvas/Options/BGMVolume 0.01",
             "click Canvas/Options/Mouse", "click Canvas/Options/HealthBar", "click Canvas/Options/Keys/Jump", "tap h");
         Vector3 at = P.transform.position;
-        string before = game.Show();
+        string before = Screen;
         Assert.Contains("health 350/500  souls 950", before);
         Assert.Contains("object Candle1 (-10.00, -0.80)  lit", before);
         Assert.Equal(new[] { "Iron Ore", "Crystal Shard" }, Inventory.instance.materialStash.Select(i => i.data.itemName));
         Run("click Canvas/Options/Save");
         game.Wait(1);
-        Assert.StartsWith("Main Menu", game.Show());
+        Assert.StartsWith("Main Menu", Screen);
         Run("click Canvas/MainMenu/StartGame/Button");
-        Assert.Contains("Canvas/MainMenu/Archives/Slot1/HasData/Scene: \"Whispering Meadows\"", game.Show());
+        Assert.Contains("Canvas/MainMenu/Archives/Slot1/HasData/Scene: \"Whispering Meadows\"", Screen);
         Run("click Canvas/MainMenu/Archives/Slot1");
         game.Wait(3);
-        string screen = game.Show();
+        string screen = Screen;
         Assert.StartsWith("Whispering Meadows", screen);
-        Assert.Equal(at.x, P.transform.position.x, 1);
+        Assert.Equal(at.x, X, 1);
         Assert.Contains("health 350/500  souls 950", screen);
         Assert.Contains("object Candle1 (-10.00, -0.80)  lit", screen);
         Assert.Equal(new[] { "Iron Ore", "Crystal Shard" }, Inventory.instance.materialStash.Select(i => i.data.itemName));
@@ -133,7 +101,7 @@ public class SaveTests : IDisposable
         Assert.True(P.flaskCooldownTimer > 0, "the flask is still cooling down");
 
         Run("tap x");
-        screen = game.Show();
+        screen = Screen;
         Assert.Contains("Canvas/Options/SFXVolume: slider 0.10", screen);
         Assert.Contains("Canvas/Options/BGMVolume: slider 0.01", screen);
         B.Mixer().GetFloat("sfx", out float sfx);
@@ -142,7 +110,7 @@ public class SaveTests : IDisposable
         Assert.Contains("Canvas/Options/HealthBar: toggle off", screen);
         Assert.Contains("Canvas/Options/Keys/Jump: button \"[ H ]\"", screen);
         Run("tap x", "tap b");
-        Assert.Contains("Canvas/SkillTree/Dash: skill unlocked", game.Show());
+        Assert.Contains("Canvas/SkillTree/Dash: skill unlocked", Screen);
         Run("tap b");
         float y = P.transform.position.y;
         Run("tap h", "wait 0.2");

@@ -90,7 +90,7 @@ public class Skill_Crystal : Skill
 
         if (generatingCrystal)
         {
-            if (coolDownTimer < 0)
+            if (coolDownTimer <= 0)
             {
                 InGame_UI.instance.CrystalCooldownFinished();
                 base.UseSkill();
