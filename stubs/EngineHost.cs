@@ -85,6 +85,7 @@ namespace UnityEngine
                 s_Time += Time.s_Delta; Time.s_Time = (float)s_Time;
                 var keys = s_Keys.ToArray(); s_Keys.Clear();
                 foreach (var k in keys) { if (k.down) InputSystemHost.Press(k.path); else InputSystemHost.Release(k.path); }
+                Starts();
                 Physics(Time.s_Delta);
                 Starts();
                 Updates();

@@ -50,7 +50,7 @@ public class EnemyTests : Play
     }
 
     // faces the enemy, steps into reach and swings until the condition holds
-    bool Fight(Func<Enemy> _target, Func<bool> _done, float _seconds = 30)
+    bool Fight(Func<Component> _target, Func<bool> _done, float _seconds = 30)
     {
         for (int i = 0; i < _seconds * 10 && !_done(); i++)
         {
@@ -67,6 +67,23 @@ public class EnemyTests : Play
     }
 
     static bool Dead(Enemy _enemy) => _enemy == null || _enemy.stats.isDead;
+
+    // the enemy engaged and led back to where the player stands (clear of the candle at 60, which stops what is thrown),
+    // faced once it comes within the distance
+    T Near<T>(float _stand, float _distance) where T : Enemy
+    {
+        var enemy = Enemy<T>();
+        Engage(enemy);
+        WalkTo(_stand);
+        Assert.True(Until(() => Mathf.Abs(enemy.transform.position.x - X) < _distance, 10));
+        if ((enemy.transform.position.x - X) * P.facingRight < 0) Run("hold d 0.1");
+        return enemy;
+    }
+
+    // an ailment or reaction by its flag's name: Frozen, Thundered, Fired, Melted, Superconducted, Overloaded
+    static bool Has(Enemy _enemy, string _ailment) => (bool)typeof(CharacterStats).GetField("is" + _ailment).GetValue(_enemy.stats);
+
+    static SkillManager Skills => SkillManager.instance;
     #endregion
 
     [Fact]
@@ -295,4 +312,173 @@ public class EnemyTests : Play
         Assert.Equal(0, GameManager.instance.lostSoulAmount);
         Assert.True(Until(() => soul == null, 2));
     }
+
+    #region The player's skills on the enemies
+    [Theory]
+    [InlineData("Frozen", 2f, "Frozen")]
+    [InlineData("Thundered", 4f, "Thunder")]
+    [InlineData("Fired", 3f, "Fire")]
+    public void A_crystal_gives_the_skeleton_its_element_coloured_and_shown_until_it_wears_off(string _element, float _duration, string _icon)
+    {
+        Saved(1000);
+        Tree("CrystalOre", _element);
+        var skeleton = Near<Skeleton>(PitLeft - 3, 8);
+        var fx = skeleton.entityFX;
+        var shown = game.Find("World/Skeleton/HealthBar/Element1").GetComponent<UnityEngine.UI.Image>();
+        int health = skeleton.stats.currentHealth;
+        Run("tap e");
+        Assert.True(Until(() => Has(skeleton, _element), 1));
+        float start = Time.time, x = skeleton.transform.position.x;
+        Assert.True(skeleton.stats.currentHealth < health);
+        Assert.StartsWith("SkeletonBattle", State(skeleton));
+        game.Wait(0.1f);
+        Assert.True(_element == "Frozen" ? fx.IsBlueColrFX() : _element == "Thundered" ? fx.IsYellowColorFX() : fx.IsRedColorFX());
+        if (_element == "Frozen") Assert.Equal(0, skeleton.anim.speed);
+        if (_element == "Thundered") Assert.Equal(56, skeleton.stats.damage.GetValue());   // 80 x 0.7
+        if (_element == "Thundered") Assert.NotEmpty(Object.FindObjectsOfType<Thunder_Skill_Controller>());
+        if (_element == "Frozen") Assert.Equal(x, skeleton.transform.position.x, 2);
+        Assert.Equal(_icon, shown.sprite.name);
+
+        Assert.True(Until(() => !Has(skeleton, _element), _duration + 1));
+        Assert.InRange(Time.time - start, _duration - 0.2f, _duration + 0.8f);
+        Assert.Equal(Color.white, skeleton.spriteRenderer.color);
+        Assert.Equal(1, skeleton.anim.speed);
+        Assert.Equal(80, skeleton.stats.damage.GetValue());
+        Assert.Null(shown.sprite);
+    }
+
+    [Theory]
+    [InlineData("Thundered", "Fired", "Overloaded")]
+    [InlineData("Fired", "Frozen", "Melted")]
+    [InlineData("Thundered", "Frozen", "Superconducted")]
+    public void Two_crystal_elements_react_on_the_skeleton(string _first, string _second, string _reaction)
+    {
+        Saved(1000);
+        Tree("CrystalOre", _first);
+        var skeleton = Near<Skeleton>(PitLeft - 3, 8);
+        Run("tap e");
+        Assert.True(Until(() => Has(skeleton, _first), 1));
+        Tree(_first + " right", _second);
+        Assert.True(Until(() => Skills.crystal.currentIndex == 0, 2.5f));
+        Run("tap e");
+        Assert.True(Until(() => Has(skeleton, _reaction), 1));
+        Assert.False(Has(skeleton, _first));
+        Assert.True(Has(skeleton, _second));
+        var stats = skeleton.stats;
+        Assert.Equal(_reaction == "Overloaded" ? 50 : 0, stats.fragility.GetValue());
+        Assert.Equal(_reaction == "Melted" ? 5 : 10, stats.magicResistance.GetValue());
+        Assert.Equal(_reaction == "Superconducted" ? 4 : 10, stats.defense.GetValue());
+        Assert.False(stats.isDead);
+        Assert.True(Until(() => !Has(skeleton, _reaction), 4.5f));
+        Assert.Equal(0, stats.fragility.GetValue());
+        Assert.Equal(10, stats.magicResistance.GetValue());
+        Assert.Equal(10, stats.defense.GetValue());
+    }
+
+    [Fact]
+    public void An_inf_sword_sticks_in_the_skeleton_holds_it_in_time_and_fades()
+    {
+        Saved(1000);
+        Tree("WoodSword", "InfSword");
+        var skeleton = Near<Skeleton>(PitRight + 1, 6);
+        int health = skeleton.stats.currentHealth;
+        Run("press u", "wait 0.3", "release u");
+        SwordThrow_Skill_Controller sword = null;
+        Assert.True(Until(() => (sword = Object.FindObjectsOfType<SwordThrow_Skill_Controller>().FirstOrDefault(s => s.enemy == skeleton)) != null, 1));
+        Assert.Same(skeleton.transform.Find("SwordParent"), sword.transform.parent);
+        Assert.True(skeleton.stats.currentHealth < health);
+        Assert.Equal(0, skeleton.anim.speed);
+        float x = skeleton.transform.position.x;
+        game.Wait(0.8f);
+        Assert.Equal(x, skeleton.transform.position.x, 2);
+        Assert.True(Until(() => skeleton.anim.speed == 1, 0.5f));   // held for the sword's freeze duration, 1 s
+        Assert.StartsWith("SkeletonBattle", State(skeleton));
+        Assert.True(Until(() => sword == null, 1.5f));
+    }
+
+    [Fact]
+    public void A_lighting_sword_is_let_fall_by_the_enemy_it_kills()
+    {
+        Saved(1000);
+        Tree("WoodSword", "LightingSword");
+        var gril = Enemy<Gril>();
+        WalkTo(() => Mathf.Max(22.5f, gril.transform.position.x - 2.5f));
+        if ((gril.transform.position.x - X) * P.facingRight < 0) Run("hold d 0.1");
+        Run("press u", "wait 0.3", "release u");
+        Assert.True(Until(() => Dead(gril), 1));
+        var sword = P.lightingSwordController;
+        Assert.Same(gril, sword.enemy);
+        Assert.Null(sword.transform.parent);
+        Assert.Equal(3, sword.GetComponent<Rigidbody2D>().gravityScale);   // let fall
+    }
+
+    [Fact]
+    public void A_dash_clone_strikes_the_skeleton()
+    {
+        Saved(1000);
+        Tree("Dash", "CloneDash");
+        var skeleton = Near<Skeleton>(PitRight + 1, 2);
+        int health = skeleton.stats.currentHealth;
+        Run("tap l");
+        var clone = Object.FindObjectsOfType<Clone_Skill_Controller>().Single();
+        Assert.True(Until(() => clone.isAttacking, 1));
+        Assert.True(Until(() => skeleton.stats.currentHealth < health, 1));
+        Assert.StartsWith("SkeletonBattle", State(skeleton));
+    }
+
+    [Fact]
+    public void Striking_the_past_crystal_stuns_the_skeleton_and_leaves_it_fragile()
+    {
+        Saved(1000);
+        Tree("Dash", "SwordTimeDash", "Fragile");
+        var skeleton = Near<Skeleton>(PitRight + 1, 4);
+        Run("tap l");
+        var past = Object.FindObjectsOfType<SwordTime_Skill_Controller>().Single();
+        Assert.Same(skeleton, past.enemy);
+        int health = skeleton.stats.currentHealth;
+        Assert.True(Fight(() => past, () => past.isDisappear, 3));
+        Assert.Equal("SkeletonStunState", State(skeleton));
+        Assert.True(skeleton.stats.currentHealth < health);
+        Assert.Equal(35, skeleton.stats.fragility.GetValue());
+        Assert.True(Until(() => skeleton.stats.fragility.GetValue() == 0, 5.5f));
+    }
+
+    [Fact]
+    public void The_blackhole_holds_the_skeleton_while_its_clones_strike_then_lets_it_go()
+    {
+        Saved(1000);
+        Tree("Blackhole");
+        var skeleton = Near<Skeleton>(PitRight + 1, 3);
+        int health = skeleton.stats.currentHealth;
+        Run("tap r");
+        Assert.True(Until(() => skeleton.anim.speed == 0, 1.5f));
+        float x = skeleton.transform.position.x;
+        Assert.True(Until(() => skeleton.stats.currentHealth < health, 2));
+        Assert.Contains("object Clone(Clone)", Screen);
+        Assert.Equal(x, skeleton.transform.position.x, 2);
+        Assert.True(Until(() => P.blackholeController == null, 6));
+        Assert.Equal(1, skeleton.anim.speed);
+        Assert.False(skeleton.stats.isDead);
+    }
+
+    [Fact]
+    public void A_frozen_slime_shatters_at_the_next_strike()
+    {
+        Saved(1000);
+        Tree("CrystalOre", "Frozen");
+        var skeleton = Enemy<Skeleton>();
+        Engage(skeleton);
+        Assert.True(Fight(() => skeleton, () => Dead(skeleton)));
+        var slime = Near<Slime>(76, 5);
+        Run("tap e");
+        Assert.True(Until(() => slime.stats.isFrozen, 1));
+        int health = slime.stats.currentHealth;
+        Assert.True(health > 100);
+        Assert.True(Fight(() => slime, () => slime.stats.currentHealth < health, 2));
+        Assert.True(slime.stats.isDead);                                // one strike, whatever its health
+        Assert.False(slime.stats.isFrozen);
+        Assert.False(slime.stats.canFrozen);
+        Assert.True(Until(() => slime.children.Count == 2, 1));
+    }
+    #endregion
 }
