@@ -211,4 +211,17 @@ public class MenuTests : Play
         game.Wait(1);
         Assert.Contains("Canvas/HUD/Skills/Crystal/Count: \"1\"", Screen);
     }
+
+    [Fact]
+    public void Aiming_follows_the_sword_throw_key_when_it_is_rebound()
+    {
+        Saved(1000, _x: 5, _y: 0);
+        Tree("WoodSword", "InfSword");
+        Run("tap x", "click Canvas/Options/Keys/SwordThrow", "tap o", "tap x");
+        Assert.Contains("Canvas/HUD/Skills/Sword/Key: \"[ O ]\"", Screen);
+        Run("press o", "wait 0.3");
+        Assert.Equal("PlayerAimSwordState", P.stateMachine.currentState.GetType().Name);
+        Run("release o", "wait 0.3");
+        Assert.Single(Object.FindObjectsOfType<SwordThrow_Skill_Controller>());
+    }
 }

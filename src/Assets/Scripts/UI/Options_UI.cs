@@ -330,6 +330,7 @@ public class Options_UI : MonoBehaviour, ISaveManager
                 break;
             case "Sword Throw Skill":
                 keyBindings.swordThrowSkillKey = tempString;
+                aimActionRef.action.ApplyBindingOverride(tempString);
                 UpdateInGameUISkillKeyText();
                 break;
             case "Crystal Skill":
