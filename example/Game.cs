@@ -273,7 +273,7 @@ public class Game
     {
         foreach (var type in game.GetTypes().Where(x => !x.IsGenericTypeDefinition))
             foreach (var f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-                if (!f.IsLiteral && !f.IsInitOnly && (typeof(Object).IsAssignableFrom(f.FieldType) || f.FieldType == typeof(GameData)))
-                    f.SetValue(null, null);
+                if (!f.IsLiteral && !f.IsInitOnly && (typeof(Object).IsAssignableFrom(f.FieldType) || f.FieldType == typeof(GameData) || f.FieldType == typeof(bool)))
+                    f.SetValue(null, f.FieldType == typeof(bool) ? false : null);
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -20,6 +21,8 @@ public class BossTests : Play
         game.Run("tap f");
         game.Wait(1);
     }
+
+    static bool Story(string _flag) => (bool)typeof(Talk_UI).GetField(_flag, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
 
     void ToKuiLong() => Arrive("Whispering Meadows", 110);
     void ToCastle() => Arrive("Place of Cultivation", 90);
@@ -229,18 +232,32 @@ public class BossTests : Play
     }
 
     [Fact]
+    public void Leaving_KuiLong_alive_passes_no_training()
+    {
+        ToKuiLong();
+        game.Run("tap f");
+        game.Wait(1);
+        Assert.StartsWith("Whispering Meadows", Screen);
+        Assert.False(Story("hasPassedTraining"));
+    }
+
+    [Fact]
     public void KuiLongs_death_fades_him_out_and_the_training_counts_as_passed()
     {
         var boss = ToPhaseTwo();
-        Assert.False((bool)B.Get(Talk_UI.instance, "hasPassedTraining"));
+        Assert.False(Story("hasPassedTraining"));
         Assert.True(Fight(() => boss, () => boss.stats.isDead, 120));
         Assert.DoesNotContain("Canvas/HUD/Boss1", Screen);
         Assert.True(Until(() => State(boss) == "B_DeadState", 3));
         Assert.True(Until(() => State(boss) == "B_FadeAwayState", 2));
         Assert.True(Until(() => boss == null, 2));
         Assert.DoesNotContain("enemy KuiLong", Screen);
-        Assert.True((bool)B.Get(Talk_UI.instance, "hasPassedTraining"));   // the NPCs now speak their after-training lines
         Assert.True(Souls >= 1000);
+        WalkTo(-9);
+        game.Run("tap f");
+        game.Wait(1);
+        Assert.StartsWith("Whispering Meadows", Screen);
+        Assert.True(Story("hasPassedTraining"));   // the villagers now speak their after-training lines
     }
     #endregion
 
@@ -372,9 +389,9 @@ public class BossTests : Play
         Assert.True(Fight(() => theresa, () => theresa.stats.isDead, 60));
         Assert.True(Until(() => theresa == null, 4));
         Assert.True(Fight(() => tressis, () => tressis.stats.isDead, 90));
-        Assert.False((bool)B.Get(Talk_UI.instance, "hasDefeatedLord"));
+        Assert.False(Story("hasDefeatedLord"));
         Assert.True(Until(() => civilization == null, 12));
-        Assert.True((bool)B.Get(Talk_UI.instance, "hasDefeatedLord"));   // the NPCs now speak of the lord's defeat
+        Assert.True(Story("hasDefeatedLord"));   // the NPCs now speak of the lord's defeat
         Assert.True(Until(() => tressis == null, 4));
         string screen = Screen;
         Assert.DoesNotContain("enemy ", screen);

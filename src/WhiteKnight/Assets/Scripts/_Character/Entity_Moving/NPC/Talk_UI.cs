@@ -16,9 +16,9 @@ public class Talk_UI : MonoBehaviour {
     private List<string> currentMessages;
     private int messageIndex;
 
-    [Header("Story info")]
-    [SerializeField] private bool hasPassedTraining;
-    [SerializeField] private bool hasDefeatedLord;
+    // the story so far, carried from level to level
+    private static bool hasPassedTraining;
+    private static bool hasDefeatedLord;
 
     private void Awake() {
         if (instance != null) Destroy(instance.gameObject);
@@ -38,8 +38,8 @@ public class Talk_UI : MonoBehaviour {
     }
 
     public void ShowNPCMessage() {
-        if (this.hasDefeatedLord) this.currentMessages = this.npc.hasTalked ? this.npc.hasDefeatedLordMessages : this.npc.hasDefeatedLordFirstMessages;
-        else this.currentMessages = this.npc.hasTalked || this.hasPassedTraining ? this.npc.afterFirstMessages : this.npc.messages;
+        if (hasDefeatedLord) this.currentMessages = this.npc.hasTalked ? this.npc.hasDefeatedLordMessages : this.npc.hasDefeatedLordFirstMessages;
+        else this.currentMessages = this.npc.hasTalked || hasPassedTraining ? this.npc.afterFirstMessages : this.npc.messages;
 
         this.npcNameText.text = this.npc.npcName;
         this.npcImage.sprite = this.npc.npcImage;
@@ -63,7 +63,7 @@ public class Talk_UI : MonoBehaviour {
         if (_npc == this.npc) this.messageBox.SetActive(false);
     }
 
-    public void PassedTraining() => this.hasPassedTraining = true;
+    public void PassedTraining() => hasPassedTraining = true;
 
-    public void DefeatedLord() => this.hasDefeatedLord = true;
+    public void DefeatedLord() => hasDefeatedLord = true;
 }
