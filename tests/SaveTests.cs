@@ -63,10 +63,14 @@ public class SaveTests : Play
         Assert.Equal(back.transform.position.x, X, 1);
 
         var data = Slot1;
-        Assert.Equal("Whispering Meadows", data.sceneName);
-        Assert.True(data.isComeFromSign);
-        Assert.InRange(data.exitPosition.x, 108, 112);
+        Assert.Equal("Place of Cultivation", data.sceneName);
+        Assert.False(data.isComeFromSign);
         Assert.NotEqual("2025/1/1 12:00:00", data.lastPlayedTime);
+
+        game = new Game(dir);                                                              // the game started again, the slot continued
+        Continue();
+        Assert.StartsWith("Place of Cultivation", Screen);
+        Assert.Equal(back.transform.position.x, X, 1);
     }
 
     [Fact]

@@ -13,6 +13,9 @@ public class SaveManager : MonoBehaviour
     // the slot picked in the main menu, kept across scene loads
     private static GameData gameData;
 
+    // arrived through a sign: the slot is written again in this level once every Start has read the data
+    private bool saveOnArrival;
+
     private void Awake()
     {
         instance = this;
@@ -23,10 +26,20 @@ public class SaveManager : MonoBehaviour
         if (gameData == null || gameData.isNewGame)
             return;
 
+        saveOnArrival = gameData.isComeFromSign;
         foreach (ISaveManager saveManager in FindAllSaveManagers())
         {
             saveManager.LoadData(gameData);
         }
+    }
+
+    private void Update()
+    {
+        if (!saveOnArrival)
+            return;
+
+        saveOnArrival = false;
+        SaveGame();
     }
 
     public bool GetNeedEncryptData() => encryptData;
