@@ -186,7 +186,8 @@ public class Game
                 + "  " + p.stateMachine?.currentState?.GetType().Name
                 + "  health " + st.currentHealth + "/" + st.maxHealth.GetValue()
                 + "  souls " + (PlayerManager.instance != null ? PlayerManager.instance.soulAmount : 0)
-                + "  ailments " + Ailments(st));
+                + "  ailments " + Ailments(st)
+                + "  health bar " + (p.healthUI.GetComponentsInChildren<Image>().Any(i => i.GetComponent<ElementsPresentSlot_UI>() == null && i.color.a > 0) ? "shown" : "hidden"));
         }
 
         foreach (var e in Object.FindObjectsOfType<Enemy>())
@@ -233,7 +234,7 @@ public class Game
         if (go.GetComponent<Candle>() is Candle c && c != null) d += c.isSparked ? "  lit" : "  unlit";
         if (go.GetComponent<Sign>() is Sign s && s != null) d += "  to " + s.targetSceneName;
         if (go.GetComponent<Chest>() is Chest ch && ch != null) d += ch.isOpened ? "  opened" : "  closed";
-        if (go.GetComponent<NPC>() is NPC n && n != null) d += "  facing " + (n.transform.right.x > 0 ? "right" : "left") + (n.hasTalked ? "  talked" : "");
+        if (go.GetComponent<NPC>() is NPC n && n != null) d += "  facing " + (n.anim.transform.right.x > 0 ? "right" : "left") + (n.hasTalked ? "  talked" : "");
         if (go.GetComponent<SoulController>() is SoulController soul && soul != null) d += "  souls " + soul.soulAmount;
         // the prompts an object shows over itself (head out, open, talk, shop)
         foreach (var m in go.GetComponents<MonoBehaviour>().Where(IsGameScript))
@@ -273,7 +274,7 @@ public class Game
     {
         foreach (var type in game.GetTypes().Where(x => !x.IsGenericTypeDefinition))
             foreach (var f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-                if (!f.IsLiteral && !f.IsInitOnly && (typeof(Object).IsAssignableFrom(f.FieldType) || f.FieldType == typeof(GameData) || f.FieldType == typeof(bool)))
-                    f.SetValue(null, f.FieldType == typeof(bool) ? false : null);
+                if (!f.IsLiteral && !f.IsInitOnly && (typeof(Object).IsAssignableFrom(f.FieldType) || f.FieldType == typeof(GameData)))
+                    f.SetValue(null, null);
     }
 }

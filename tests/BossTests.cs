@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -22,7 +21,7 @@ public class BossTests : Play
         game.Wait(1);
     }
 
-    static bool Story(string _flag) => (bool)typeof(Talk_UI).GetField(_flag, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+    static bool Story(string _flag) => (bool)B.Get(Talk_UI.instance, _flag);
 
     void ToKuiLong() => Arrive("Whispering Meadows", 110);
     void ToCastle() => Arrive("Place of Cultivation", 90);
@@ -396,6 +395,11 @@ public class BossTests : Play
         string screen = Screen;
         Assert.DoesNotContain("enemy ", screen);
         Assert.DoesNotContain("Canvas/HUD/Boss", screen);
+        WalkTo(-9);
+        game.Run("tap f");
+        game.Wait(1);
+        Assert.StartsWith("Place of Cultivation", Screen);
+        Assert.True(Story("hasDefeatedLord"));   // carried by the slot
     }
     #endregion
 

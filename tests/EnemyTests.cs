@@ -185,6 +185,10 @@ public class EnemyTests : Play
         Assert.True(Fight(() => gril, () => Dead(gril)));
         Assert.Equal(50, Souls);
         Assert.NotEmpty(Lying("Wild Flower"));
+        Assert.True(Until(() => gril == null, 4));   // stopped and faded out
+        SaveAndContinue();
+        Assert.DoesNotContain("enemy Gril", Screen);
+        Assert.Equal(50, Souls);
     }
 
     [Fact]
@@ -303,6 +307,7 @@ public class EnemyTests : Play
 
         game.Wait(1);
         Continue();
+        Assert.Equal(60, X, 1);
         var soul = Object.FindObjectsOfType<SoulController>().Single();
         Assert.Equal(50, soul.soulAmount);
         Assert.Equal(fell, soul.transform.position.x, 1);
@@ -330,8 +335,10 @@ public class EnemyTests : Play
         Assert.True(Until(() => Has(skeleton, _element), 1));
         float start = Time.time, x = skeleton.transform.position.x;
         Assert.True(skeleton.stats.currentHealth < health);
+        game.Wait(0.2f);                                                           // past the thunder's strike
+        health = skeleton.stats.currentHealth;
+        Assert.True(Until(() => skeleton.stats.currentHealth < health, 0.3f));   // the element's burst
         Assert.StartsWith("SkeletonBattle", State(skeleton));
-        game.Wait(0.1f);
         Assert.True(_element == "Frozen" ? fx.IsBlueColrFX() : _element == "Thundered" ? fx.IsYellowColorFX() : fx.IsRedColorFX());
         if (_element == "Frozen") Assert.Equal(0, skeleton.anim.speed);
         if (_element == "Thundered") Assert.Equal(56, skeleton.stats.damage.GetValue());   // 80 x 0.7
@@ -472,6 +479,7 @@ public class EnemyTests : Play
         var slime = Near<Slime>(76, 5);
         Run("tap e");
         Assert.True(Until(() => slime.stats.isFrozen, 1));
+        game.Wait(0.5f);   // the burst
         int health = slime.stats.currentHealth;
         Assert.True(health > 100);
         Assert.True(Fight(() => slime, () => slime.stats.currentHealth < health, 2));

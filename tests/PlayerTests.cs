@@ -191,6 +191,9 @@ public class PlayerTests : Play
             Assert.DoesNotContain(Skills.swordThrow.dots, d => d.activeSelf);
             var sword = UnityEngine.Object.FindObjectsOfType<SwordThrow_Skill_Controller>().Single();
             Assert.True(sword.transform.position.x > 2, "the sword flies ahead");
+            Run("press u", "wait 0.3");   // cooling down, or the sword still out
+            Is<PlayerIdleState>();
+            Run("release u");
             if (type == SwordType.LightingSword) Assert.Same(sword, P.lightingSwordController);
             if (type == SwordType.BounceSword) Assert.Same(sword, P.bounceSwordController);
         }
@@ -214,6 +217,8 @@ public class PlayerTests : Play
         Run("wait 0.5");
         Is<PlayerIdleState>();
         Assert.DoesNotContain("Sword(Clone)", Screen);
+        Run("wait 3", "press u", "wait 0.3");   // caught, it can be thrown again
+        Is<PlayerAimSwordState>();
     }
 
     [Theory]

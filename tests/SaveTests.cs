@@ -23,7 +23,7 @@ public class SaveTests : Play
             candles = { ["c1"] = true, ["c2"] = false }, chests = { ["chest"] = true }, npcs = { ["lily"] = true }, enemies = { ["gril"] = true },
             skillTree = { ["Dash"] = true, ["Blackhole"] = false }, inventory = { ["ore"] = 2, ["flask"] = 1 }, equipmentId = { "flask", "armor" },
             flaskTimer = 1.25f, dashSkillTimer = 0.5f, swordSkillTimer = 2.75f, crystalSkillTimer = 3.125f, blackholeSkillTimer = 10.5f,
-            currentCrystalAmount = 2, mouseUse = true, healBarUse = false, sfxVolume = 0.1f, bgmVolume = 0.333f };
+            currentCrystalAmount = 2, hasPassedTraining = true, hasDefeatedLord = true, mouseUse = true, healBarUse = false, sfxVolume = 0.1f, bgmVolume = 0.333f };
         data.keyBindings.jumpKey = "<Keyboard>/h";
         data.keyBindings.optionsUIKey = "<Keyboard>/p";
         var fresh = new GameData();
@@ -54,8 +54,9 @@ public class SaveTests : Play
     public void A_sign_saves_and_changes_the_scene_placing_the_player_at_the_sign_back()
     {
         Saved(0, _x: 107);
-        Run("hold d 0.5");
+        Run("tap f", "hold d 0.5");   // f pressed away from the sign is not kept for it
         Assert.Contains("to Place of Cultivation  head out shown", Screen);
+        Assert.StartsWith("Whispering Meadows", Screen);
         Run("tap f");
         game.Wait(1);
         Assert.StartsWith("Place of Cultivation", Screen);

@@ -87,8 +87,12 @@ public class WorldTests : Play
         Assert.True(Until(() => sword.transform.position.y > -1.5f, 1));
         Run("release a");
         game.Wait(1);
-        Assert.Contains("object Item Object-Rusty Sword (-39.00, -1.75)", Screen);
+        Assert.Contains("object Item Object-Rusty Sword", Screen);
         Assert.DoesNotContain("Rusty Sword", Names(Bag.equipmentStash));
+        Run("tap c", "press leftCtrl", "click Canvas/Character/Stash/Slot1", "release leftCtrl", "tap c");
+        WalkTo(-36);
+        WalkTo(-39.5f);
+        Assert.Contains("Rusty Sword", Names(Bag.equipmentStash));
     }
 
     [Fact]
@@ -271,6 +275,25 @@ public class WorldTests : Play
         SaveAndContinue();
         Run("tap f");
         Assert.Contains("Message: \"Nice to see you again.\"", Screen);
+    }
+
+    [Fact]
+    public void The_story_so_far_stays_with_its_slot_through_save_and_continue()
+    {
+        new FileDataHandler(dir, "save1.json", false).Save(new GameData { saveFileName = "save1.json", sceneName = "Whispering Meadows",
+            currentPlayerHealth = 500, exitPosition = new Vector2(0, -1), hasPassedTraining = true });
+        NewGame();
+        SaveAndContinue();
+        WalkTo(-5.3f);
+        Run("tap f");
+        Assert.Contains("Message: \"Back again? Press G to trade.\"", Screen);
+        Run("tap f", "tap x", "click Canvas/Options/Save");
+        game.Wait(1);
+        Run("click Canvas/MainMenu/StartGame/Button", "click Canvas/MainMenu/Archives/Slot2");
+        game.Wait(3);
+        WalkTo(-5.3f);
+        Run("tap f");
+        Assert.Contains("Message: \"Welcome! Press G to see my goods.\"", Screen);
     }
 
     [Fact]

@@ -152,7 +152,9 @@ public static class PlayerBuilder
         B.Circle(go, 0.2f);
         var model = B.Obj("Animator", go);
         B.Renderer(model, "Crystal");
-        B.Anim(model, ("Frozen", 0.5f, false, null), ("Thundered", 0.5f, false, null), ("Fired", 0.5f, false, null));
+        model.AddComponent<CrystalAnimationTriggers>();
+        B.Anim(model, ("Frozen", 0.5f, false, new[] { B.Ev(0.3f, "ApplyFrozenBoomDamge") }),
+            ("Thundered", 0.5f, false, new[] { B.Ev(0.3f, "ApplyThunderedBoomDamage") }), ("Fired", 0.5f, false, new[] { B.Ev(0.3f, "ApplyFiredBoomDamage") }));
         B.Add<CryStal_Skill_Controller>(go, ("colorLosingSpeed", 1.5f), ("thunderPrefab", _thunder));
         return B.Prefab(go);
     }

@@ -92,19 +92,23 @@ public static class Props
         var cat = Movable<AniminalNPC>(_level, "Cat", -24, -27, -21, 0.8f, 0.6f,
             ("isInteracting", 1.2f, false, new[] { B.Ev(1.1f, "InteractFinishedTrigger") }));
         cat.GetComponentInChildren<Animator>().gameObject.AddComponent<CatAnimationTriggers>();
-        Talks(cat, "Cat", new[] { "Meow." }, new[] { "Purr..." });
+        Talks(cat, "Cat", new[] { "Meow." }, new[] { "Purr..." }, new[] { "Meow! Meow!" }, new[] { "Purr... purr..." });
         Talks(Movable<MovableNPC>(_level, "Wanderer", -17, -20, -14, 0.8f, 2.2f), "Wanderer",
-            new[] { "I walk these meadows every day.", "East of here the ground breaks off. Mind the pit." }, new[] { "Still here? The meadows are wide." });
+            new[] { "I walk these meadows every day.", "East of here the ground breaks off. Mind the pit." }, new[] { "Still here? The meadows are wide." },
+            new[] { "Word has come from the castle: its lord has fallen.", "I can walk these meadows without fear now." }, new[] { "Quiet days at last." });
 
         Talks(Npc<GrilNPC>(_level, "Lily", -13), "Lily", new[] { "Hello, traveller! Welcome to Whispering Meadows.", "Skeletons and slimes roam to the east.",
             "Light the candles on your way: when you fall, you wake at the nearest one." },
-            new[] { "Nice to see you again.", "Have you visited the merchant? He sells fine things for souls." });
+            new[] { "Nice to see you again.", "Have you visited the merchant? He sells fine things for souls." },
+            new[] { "You defeated the lord of the castle? Thank you, traveller!", "Whispering Meadows is safe again." },
+            new[] { "The whole village speaks of you now." });
 
         var merchant = Npc<ShopperNPC>(_level, "Merchant", -6);
         var shopButton = B.Obj("ShopButton", merchant.gameObject, 0.8f, 1.8f);
         B.Renderer(shopButton, "ShopButton");
         B.Set(merchant, ("shopButton", shopButton), ("shop_UI", _level.shop));
-        Talks(merchant, "Merchant", new[] { "Welcome! Press G to see my goods." }, new[] { "Back again? Press G to trade." });
+        Talks(merchant, "Merchant", new[] { "Welcome! Press G to see my goods." }, new[] { "Back again? Press G to trade." },
+            new[] { "The lord is gone! Trade will flourish. Press G to see my goods." }, new[] { "Welcome back, hero! Press G to trade." });
         B.Set(_level.goodsTabs[0], ("goods", new[] { "Frost Flame Sword", "Nature Amulet", "Vital Armor", "Herb Flask" }.Select(x => I(_level, x)).ToList()));
         B.Set(_level.goodsTabs[1], ("goods", new[] { "Crystal Shard", "Iron Ore" }.Select(x => I(_level, x)).ToList()));
 
@@ -152,9 +156,9 @@ public static class Props
         return B.Add<T>(go, ("npcId", _level.sceneName.Replace(" ", "") + "-" + _name), ("talkButton", button));
     }
 
-    static void Talks(NPC _npc, string _name, string[] _first, string[] _after) => B.Set(_npc, ("npcName", _name), ("npcImage", B.Sprite(_name)),
-        ("messages", _first.ToList()), ("afterFirstMessages", _after.ToList()),
-        ("hasDefeatedLordFirstMessages", _first.ToList()), ("hasDefeatedLordMessages", _after.ToList()));
+    static void Talks(NPC _npc, string _name, string[] _first, string[] _after, string[] _lordFirst, string[] _lordAfter) => B.Set(_npc,
+        ("npcName", _name), ("npcImage", B.Sprite(_name)), ("messages", _first.ToList()), ("afterFirstMessages", _after.ToList()),
+        ("hasDefeatedLordFirstMessages", _lordFirst.ToList()), ("hasDefeatedLordMessages", _lordAfter.ToList()));
 
     // an NPC that idles and walks by turns, turning at the posts that bound its yard
     static T Movable<T>(Level _level, string _name, float _x, float _left, float _right, float _w, float _h,

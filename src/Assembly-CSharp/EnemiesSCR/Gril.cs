@@ -65,6 +65,8 @@ public class Gril : Enemy
     public override void Death()
     {
         base.Death();
+        SetVelocity(0, 0);
+        StartCoroutine(FadeOut());
     }
 
     public override void Revive()

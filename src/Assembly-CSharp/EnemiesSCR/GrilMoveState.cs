@@ -23,7 +23,7 @@ public class GrilMoveState : EnemyState
     {
         base.Update();
 
-        if (stateMachine.currentState != gril.moveState)
+        if (stateMachine.currentState != gril.moveState || gril.stats.isDead)
         {
             return;
         }

@@ -96,6 +96,7 @@ public class PlayerManager : MonoBehaviour, ISaveManager
         else
         {
             GameManager.instance.RestartGame();
+            _data.exitPosition = player.transform.position;
         }
 
         _data.soulAmount = soulAmount;

@@ -29,6 +29,10 @@ public class GameData
     public SerializableDictionary<string, bool> npcs;
     public SerializableDictionary<string, bool> enemies;
 
+    [Header("Story info")]
+    public bool hasPassedTraining;
+    public bool hasDefeatedLord;
+
     [Header("Skill & Inventory info")]
     public SerializableDictionary<string, bool> skillTree;
     public SerializableDictionary<string, int> inventory;

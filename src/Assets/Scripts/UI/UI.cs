@@ -36,6 +36,7 @@ public class UI : MonoBehaviour
     public bool throwModuleInput;
     public PlayerInput uiInput { get; private set; }
     private readonly string[] uiActionNames = { "Character UI", "Craft UI", "Skill Tree UI", "Enemy Collection UI", "Options UI", "In Throw Module", "Interact", "Shopping" };
+    private readonly string[] uiHeldActionNames = { "In Throw Module", "Interact", "Shopping" };
 
     public bool isGamePaused { get; private set; }
     public Action onGamePause;
@@ -54,14 +55,16 @@ public class UI : MonoBehaviour
     {
         foreach (string actionName in uiActionNames)
             uiInput.actions[actionName].performed += OnUIInput;
-        uiInput.actions["In Throw Module"].canceled += OnUIInput;
+        foreach (string actionName in uiHeldActionNames)
+            uiInput.actions[actionName].canceled += OnUIInput;
     }
 
     private void OnDisable()
     {
         foreach (string actionName in uiActionNames)
             uiInput.actions[actionName].performed -= OnUIInput;
-        uiInput.actions["In Throw Module"].canceled -= OnUIInput;
+        foreach (string actionName in uiHeldActionNames)
+            uiInput.actions[actionName].canceled -= OnUIInput;
     }
 
     private void Start()
@@ -81,8 +84,8 @@ public class UI : MonoBehaviour
             case "Enemy Collection UI": SwitchWithKeyTo(enemyCollectionUI); break;
             case "Options UI":          SwitchWithKeyTo(optionsUI.gameObject); break;
             case "In Throw Module":     throwModuleInput = _ctx.performed; break;
-            case "Interact":            interactInput = true; break;
-            case "Shopping":            shoppingInput = true; break;
+            case "Interact":            interactInput = _ctx.performed; break;
+            case "Shopping":            shoppingInput = _ctx.performed; break;
         }
     }
 

@@ -66,12 +66,14 @@ public class PlayerAnimationTriggers : MonoBehaviour
         {
             player.lightinghSword = player.skill.swordThrow.CreateSword();
             player.lightingSwordController = player.lightinghSword.GetComponent<SwordThrow_Skill_Controller>();
+            player.hasSword = false;
 
         }
         else if (player.skill.swordThrow.swordType == SwordType.BounceSword)
         {
             player.bounceSword = player.skill.swordThrow.CreateSword();
             player.bounceSwordController = player.bounceSword.GetComponent<SwordThrow_Skill_Controller>();
+            player.hasSword = false;
         }
         else if (player.skill.swordThrow.swordType == SwordType.InfSword)
         {

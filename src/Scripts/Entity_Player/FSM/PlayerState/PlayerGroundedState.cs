@@ -20,7 +20,7 @@ public class PlayerGroundedState : PlayerState
             stateMachine.ChangeState(player.primaryAttackState);
         else if (player.parryInput && player.skill.parry.parryType != ParryType.None && player.skill.parry.SkillReady())
             stateMachine.ChangeState(player.counterAttackState);
-        else if (player.aimInput && player.hasSword && player.skill.swordThrow.swordType != SwordType.None && !player.busyForAimReturn)
+        else if (player.aimInput && player.hasSword && player.skill.swordThrow.swordType != SwordType.None && player.skill.swordThrow.SkillReady() && !player.busyForAimReturn)
             stateMachine.ChangeState(player.aimSwordState);
     }
 }

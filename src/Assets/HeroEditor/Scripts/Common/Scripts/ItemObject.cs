@@ -63,6 +63,7 @@ public class ItemObject : MonoBehaviour
             if (Inventory.instance.equipmentStash.Count >= itemSlot_UIs.Length)
             {
                 rb.velocity = new Vector2(0, 5.21f);
+                trigger.StartTurnOffCollisionCoroutine();
 
                 return;
             }

@@ -3,7 +3,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 
-public class Talk_UI : MonoBehaviour {
+public class Talk_UI : MonoBehaviour, ISaveManager {
     public static Talk_UI instance;
 
     [Header("Message box info")]
@@ -16,9 +16,9 @@ public class Talk_UI : MonoBehaviour {
     private List<string> currentMessages;
     private int messageIndex;
 
-    // the story so far, carried from level to level
-    private static bool hasPassedTraining;
-    private static bool hasDefeatedLord;
+    [Header("Story info")]
+    [SerializeField] private bool hasPassedTraining;
+    [SerializeField] private bool hasDefeatedLord;
 
     private void Awake() {
         if (instance != null) Destroy(instance.gameObject);
@@ -38,8 +38,8 @@ public class Talk_UI : MonoBehaviour {
     }
 
     public void ShowNPCMessage() {
-        if (hasDefeatedLord) this.currentMessages = this.npc.hasTalked ? this.npc.hasDefeatedLordMessages : this.npc.hasDefeatedLordFirstMessages;
-        else this.currentMessages = this.npc.hasTalked || hasPassedTraining ? this.npc.afterFirstMessages : this.npc.messages;
+        if (this.hasDefeatedLord) this.currentMessages = this.npc.hasTalked ? this.npc.hasDefeatedLordMessages : this.npc.hasDefeatedLordFirstMessages;
+        else this.currentMessages = this.npc.hasTalked || this.hasPassedTraining ? this.npc.afterFirstMessages : this.npc.messages;
 
         this.npcNameText.text = this.npc.npcName;
         this.npcImage.sprite = this.npc.npcImage;
@@ -63,7 +63,19 @@ public class Talk_UI : MonoBehaviour {
         if (_npc == this.npc) this.messageBox.SetActive(false);
     }
 
-    public void PassedTraining() => hasPassedTraining = true;
+    public void PassedTraining() => this.hasPassedTraining = true;
 
-    public void DefeatedLord() => hasDefeatedLord = true;
+    public void DefeatedLord() => this.hasDefeatedLord = true;
+
+    #region Save
+    public void LoadData(GameData _data) {
+        this.hasPassedTraining = _data.hasPassedTraining;
+        this.hasDefeatedLord = _data.hasDefeatedLord;
+    }
+
+    public void SaveData(ref GameData _data) {
+        _data.hasPassedTraining = this.hasPassedTraining;
+        _data.hasDefeatedLord = this.hasDefeatedLord;
+    }
+    #endregion
 }
