@@ -22,10 +22,10 @@ public abstract class Play : IDisposable
         new FileDataHandler(dir, _file, false).Save(new GameData { saveFileName = _file, sceneName = _scene, lastPlayedTime = "2025/1/1 12:00:00",
             soulAmount = _souls, currentPlayerHealth = _health, exitPosition = _exit });
 
-    // slot 1 picked in the main menu, then the level given time to load
-    protected void Continue(float _seconds = 3)
+    // the slot picked in the main menu, then the level given time to load
+    protected void Continue(float _seconds = 3, int _slot = 1)
     {
-        Run("click Canvas/MainMenu/StartGame/Button", "click Canvas/MainMenu/Archives/Slot1");
+        Run("click Canvas/MainMenu/StartGame/Button", "click Canvas/MainMenu/Archives/Slot" + _slot);
         game.Wait(_seconds);
     }
 
@@ -44,12 +44,12 @@ public abstract class Play : IDisposable
         NewGame();
     }
 
-    // saved from the options panel, which goes back to the menu, then continued
-    protected void SaveAndContinue()
+    // saved from the options panel, which goes back to the menu, then the slot continued
+    protected void SaveAndContinue(int _slot = 1)
     {
         Run("tap x", "click Canvas/Options/Save");
         game.Wait(1);
-        Continue();
+        Continue(_slot: _slot);
     }
     #endregion
 

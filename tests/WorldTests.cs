@@ -287,10 +287,8 @@ public class WorldTests : Play
         WalkTo(-5.3f);
         Run("tap f");
         Assert.Contains("Message: \"Back again? Press G to trade.\"", Screen);
-        Run("tap f", "tap x", "click Canvas/Options/Save");
-        game.Wait(1);
-        Run("click Canvas/MainMenu/StartGame/Button", "click Canvas/MainMenu/Archives/Slot2");
-        game.Wait(3);
+        Run("tap f");
+        SaveAndContinue(2);   // a new game in the second slot
         WalkTo(-5.3f);
         Run("tap f");
         Assert.Contains("Message: \"Welcome! Press G to see my goods.\"", Screen);
