@@ -100,6 +100,7 @@ public class SaveTests : Play
         Assert.Equal(at.x, X, 1);
         Assert.Contains("health 350/500  souls 950", screen);
         Assert.Contains("object Candle1 (-10.00, -0.80)  lit", screen);
+        Assert.Contains("health bar hidden", screen);
         Assert.Equal(new[] { "Iron Ore", "Crystal Shard" }, Inventory.instance.materialStash.Select(i => i.data.itemName));
         Assert.Equal(new[] { 2, 1 }, Inventory.instance.materialStash.Select(i => i.stackSize));
         Assert.True(P.isEquippedFlask);
@@ -114,6 +115,8 @@ public class SaveTests : Play
         Assert.Contains("Canvas/Options/Mouse: toggle on", screen);
         Assert.Contains("Canvas/Options/HealthBar: toggle off", screen);
         Assert.Contains("Canvas/Options/Keys/Jump: button \"[ H ]\"", screen);
+        Run("click Canvas/Options/HealthBar");
+        Assert.Contains("health bar shown", Screen);
         Run("tap x", "tap b");
         Assert.Contains("Canvas/SkillTree/Dash: skill unlocked", Screen);
         Run("tap b");

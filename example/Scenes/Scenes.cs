@@ -15,8 +15,9 @@ public static class Scenes
         for (int i = 0; i < layers.Length; i++)
             if (layers[i] != null) EngineHost.SetLayerName(i, layers[i]);
 
-        // managers wake before the scripts that read their instance; SaveManager loads the data before other Starts
-        System.Type[] order = { typeof(SaveManager), typeof(UI), typeof(PlayerManager), typeof(SkillManager), typeof(InGame_UI), typeof(EnemyManager),
+        // managers wake before the scripts that read their instance; the options listen to their toggles before SaveManager loads the data,
+        // which comes before other Starts
+        System.Type[] order = { typeof(Options_UI), typeof(SaveManager), typeof(UI), typeof(PlayerManager), typeof(SkillManager), typeof(InGame_UI), typeof(EnemyManager),
             typeof(Inventory), typeof(GameManager), typeof(NaturalManager), typeof(EffectCoolDownManager), typeof(AudioManager), typeof(Talk_UI) };
         for (int i = 0; i < order.Length; i++)
             EngineHost.SetExecutionOrder(order[i], -100 + i * 5);
