@@ -280,8 +280,7 @@ public class WorldTests : Play
     [Fact]
     public void The_story_so_far_stays_with_its_slot_through_save_and_continue()
     {
-        new FileDataHandler(dir, "save1.json", false).Save(new GameData { saveFileName = "save1.json", sceneName = "Whispering Meadows",
-            currentPlayerHealth = 500, exitPosition = new Vector2(0, -1), hasPassedTraining = true });
+        Save("Whispering Meadows", new Vector2(0, -1), _passedTraining: true);
         NewGame();
         SaveAndContinue();
         WalkTo(-5.3f);
