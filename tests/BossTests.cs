@@ -389,6 +389,9 @@ public class BossTests : Play
         Assert.True(Until(() => theresa == null, 4));
         Assert.True(Fight(() => tressis, () => tressis.stats.isDead, 90));
         Assert.False(Story("hasDefeatedLord"));
+        Assert.True(Until(() => tressis.spriteRenderer.color.a < 1, 3));   // he fades once, at his own pace
+        game.Wait(0.2f);
+        Assert.True(tressis.spriteRenderer.color.a > 0.6f);
         Assert.True(Until(() => civilization == null, 12));
         Assert.True(Story("hasDefeatedLord"));   // the NPCs now speak of the lord's defeat
         Assert.True(Until(() => tressis == null, 4));

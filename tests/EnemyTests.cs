@@ -212,6 +212,20 @@ public class EnemyTests : Play
     }
 
     [Fact]
+    public void An_aggroed_slime_walks_up_to_the_player_and_attacks()
+    {
+        Saved(0, 500, 62);
+        var slime = Enemy<Slime>();
+        Run("tap j");
+        Assert.True(Until(() => slime.isInAggro, 1));
+        Run("hold a 1");
+        Assert.True(Until(() => State(slime) == "SlimeMoveState", 3));
+        Assert.True(Until(() => State(slime) != "SlimeMoveState", 8));
+        Assert.Equal("SlimeAttackState", State(slime));   // straight from its walk
+        Assert.True(Until(() => Health < 500, 2));
+    }
+
+    [Fact]
     public void NightBorne_charges_its_strike_while_calm_and_booms_on_death()
     {
         NewGame();
@@ -231,6 +245,9 @@ public class EnemyTests : Play
         Assert.True(Until(() => Health < atDeath, 1));
         Assert.Equal(15, P.stats.fragility.GetValue());
         Assert.NotEmpty(Lying("Crystal Shard"));
+        Assert.True(Until(() => night.spriteRenderer.color.a < 1, 3));   // the death clip over, it fades once, at its own pace
+        game.Wait(0.2f);
+        Assert.True(night.spriteRenderer.color.a > 0.6f);
         Assert.True(Until(() => night == null, 4));
     }
 

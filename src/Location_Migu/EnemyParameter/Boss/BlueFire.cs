@@ -209,7 +209,7 @@ public class BlueFire : Enemy
 
     public override void RegularDamage(Transform _transform)
     {
-        base.RegularDamage(transform);
+        base.RegularDamage(_transform);
 
         if (!stats.isDead && !pmAvoidanceOn)
         {

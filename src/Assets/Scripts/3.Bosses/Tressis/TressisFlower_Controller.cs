@@ -99,8 +99,11 @@ public class TressisFlower_Controller : MonoBehaviour
 
         if (boss == null)
         {
+            circleCollider.enabled = false;
+
             StartCoroutine(FadeOut());
             animator.SetTrigger("LightFadeOut");
+            return;
         }
 
         if (player != null)

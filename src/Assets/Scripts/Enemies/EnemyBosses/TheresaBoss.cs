@@ -302,7 +302,8 @@ public class Tressis : Enemy
 
         stats.invincibleState = true;
 
-        theresa.enemyStats.TakeDamge(theresa.enemyStats.maxHealth.GetValue());
+        if (theresa != null)
+            theresa.enemyStats.TakeDamge(theresa.enemyStats.maxHealth.GetValue());
 
         stateMachine.ChangeState(c1_ReviveState);
     }

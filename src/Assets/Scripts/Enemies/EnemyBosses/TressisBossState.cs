@@ -404,6 +404,7 @@ public class C2_TressisDeadState : EnemyState
 
         if (deadEndTriggerCalled)
         {
+            deadEndTriggerCalled = false;
             boss.StartCoroutine(boss.FadeOut());
         }
     }

@@ -95,6 +95,7 @@ public class Civilization : MonoBehaviour
         // 如果都死亡了 则fade out
         if(tressis == null && theresa == null)
         {
+            isFadingOut = true;
             StartCoroutine(FadeOut());
         }
     }
@@ -145,12 +146,14 @@ public class Civilization : MonoBehaviour
             spriteRenderer.color = new Color(spriteRenderer.color.r, spriteRenderer.color.g, spriteRenderer.color.b, currentAlphaFadeIn);
             yield return null;
         }
+
+        isFadingIn = false;
     }
 
     // 使其 fade out 的协程
     public virtual IEnumerator FadeOut()
     {
-        // 等待所有的魔法技能结束 在让文明消失
+        // 等待淡入结束 再让文明消失
         while (isFadingIn)
             yield return null;
 

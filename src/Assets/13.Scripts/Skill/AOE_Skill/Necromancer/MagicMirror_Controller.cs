@@ -57,7 +57,7 @@ public class MagicMirror_Controller : MonoBehaviour
         currentHealth -= totalDamage2Minus;
         // 判断死亡
 
-        if(currentHealth < 0)
+        if(currentHealth <= 0)
         {
             // 敌人活着时才进入眩晕状态
             if (!necromancer.enemyStats.isDead)
@@ -106,7 +106,7 @@ public class MagicMirror_Controller : MonoBehaviour
         Enemy enemy = collision.GetComponent<Enemy>();
 
         // 如果碰到敌人，则两个加上魔镜list的对象，增加被 分担伤害 的效果器对象 (无论是谁都是如此
-        if (enemy != null)
+        if (enemy != null && necromancer.magicMirrorController == this)
         {
             enemy.enemyStats.mirrors.Add(this);
             enemies.Add(enemy);

@@ -27,6 +27,7 @@ public class NightDeadState : EnemyState
 
         if (deadEndTriggerCalled)
         {
+            deadEndTriggerCalled = false;
             enemy.StartCoroutine(enemy.FadeOut());
         }
     }

@@ -37,6 +37,10 @@ public class SlimeMoveState : SlimeGroundState
     }
     private void AggroStateUpdateLogic()
     {
+        if (stateMachine.currentState != enemy.moveState)
+        {
+            return;
+        }
         // All of the condissions on the tops are used to return to the previous or other state
         if (enemy.busyForStunReturn)
         {

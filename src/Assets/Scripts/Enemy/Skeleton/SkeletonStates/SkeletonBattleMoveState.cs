@@ -49,7 +49,7 @@ public class SkeletonBattleMoveState : SkeletonBattleState
         // 如果敌人离角色太近 回到 Idle
         if (enemy.TooClose2Player() == true)
         {
-            stateMachine.ChangeState(enemy.idleState);
+            stateMachine.ChangeState(enemy.battleIdleState);
             return;
         }
 
