@@ -37,6 +37,7 @@ public class AudioManager : MonoBehaviour
         else
         {
             Destroy(instance.gameObject);
+            instance = this;
         }
     }
 

@@ -15,6 +15,7 @@ public class EffectCoolDownManager : MonoBehaviour
         else
         {
             Destroy(instance.gameObject);
+            instance = this;
         }
     }
 

@@ -17,6 +17,7 @@ public class EnemyManager : MonoBehaviour, ISaveManager
         else
         {
             Destroy(instance.gameObject);
+            instance = this;
         }
     }
 

@@ -55,6 +55,7 @@ public class NaturalManager : MonoBehaviour
         else
         {
             Destroy(instance.gameObject);
+            instance = this;
         }
     }
 

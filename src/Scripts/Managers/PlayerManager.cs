@@ -19,6 +19,7 @@ public class PlayerManager : MonoBehaviour, ISaveManager
         if (instance != null)
         {
             Destroy(instance.gameObject);
+            instance = this;
         }
         else
         {

@@ -14,7 +14,7 @@ public class SkillManager : MonoBehaviour, ISaveManager
     private void Awake()
     {
         if (instance != null) Destroy(instance.gameObject);
-        else instance = this;
+        instance = this;
         InitSkillComponents();
     }
 

@@ -137,6 +137,7 @@ public class InGame_UI : MonoBehaviour
         else
         {
             Destroy(instance.gameObject);
+            instance = this;
         }
 
         PlayerManager.instance.onSoulAmountChanged += UpdateSoulAmount;
