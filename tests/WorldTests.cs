@@ -328,6 +328,29 @@ public class WorldTests : Play
     }
 
     [Fact]
+    public void The_wanderer_walks_on_when_met_again_as_it_turns_back()
+    {
+        NewGame();
+        var wanderer = Object.FindObjectsOfType<MovableNPC>().Single(n => !(n is AniminalNPC));
+        WalkTo(-11);
+        Assert.True(Until(() => wanderer.rb.velocity.x > 1, 25));   // met as it walks east
+        Run("press a");
+        Assert.True(Until(() => wanderer.isAttracted, 1));
+        Assert.True(Until(() => !wanderer.isAttracted, 3));          // passed by, it looks after the player
+        Run("release a");
+        Assert.True(Until(() => wanderer.anim.transform.right.x > -0.9f, 3));
+        Run("press d");                                               // back while it turns east again
+        Assert.True(Until(() => wanderer.isAttracted, 0.1f));
+        Run("release d");
+        game.Wait(0.5f);                                              // and stays until it has turned
+        Run("press a");
+        Assert.True(Until(() => !wanderer.isAttracted, 1));
+        Run("release a");
+        float x = wanderer.transform.position.x;
+        Assert.True(Until(() => Mathf.Abs(wanderer.transform.position.x - x) > 1, 12));
+    }
+
+    [Fact]
     public void The_shop_opens_paused_sells_for_souls_and_lets_the_game_go_on()
     {
         NewGame();

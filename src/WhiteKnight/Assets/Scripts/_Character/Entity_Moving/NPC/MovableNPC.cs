@@ -89,13 +89,13 @@ public class MovableNPC : NPC {
         while (this.flipCoroutine != null) yield return null;
         while (!this.canMove) yield return null;
         
+        this.moveWaitCoroutine = null;
         if (this.isAttracted) yield break;
         
         this.isIdle = !state;
         this.anim.SetBool("isIdle", this.isIdle);
         this.isMoving = state;
         this.anim.SetBool("isMoving", this.isMoving);
-        this.moveWaitCoroutine = null;
     }
 
     protected virtual void SetIdleState(bool state) {
@@ -122,7 +122,7 @@ public class MovableNPC : NPC {
             yield return null;
         }
         this.anim.gameObject.transform.localRotation = targetRotation;
-        this.originalFacingRight = this.facingRight;
+        if (!this.isAttracted && this.recoverDirectionCoroutine == null) this.originalFacingRight = this.facingRight;
         this.facingRight *= -1;
         this.flipCoroutine = null;
     }
