@@ -186,6 +186,14 @@ public class WorldTests : Play
         Assert.Contains("object Ice Fire(Clone)", Screen);
         Run("tap c");
         Assert.Contains("Canvas/Character/Stats/ElementalMastery: \"50\"", Screen);
+        Run("tap c");
+        game.Wait(10);                                 // the amulet's cooldown: the raise is over, the next dash raises it again
+        Run("tap c");
+        Assert.Contains("Canvas/Character/Stats/ElementalMastery: \"20\"", Screen);
+        Run("tap c", "hold a 0.05", "tap l");
+        game.Wait(0.1f);
+        Run("tap c");
+        Assert.Contains("Canvas/Character/Stats/ElementalMastery: \"50\"", Screen);
     }
 
     [Fact]

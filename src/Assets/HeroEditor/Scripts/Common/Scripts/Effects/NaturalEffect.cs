@@ -8,7 +8,7 @@ public class NaturalEffect : ItemEffect
     public override void ExecuteEffectOnPlayer(EquipmentEffectCooldownInfo _equipmentEffect, Player _player)
     {
         base.ExecuteEffectOnPlayer(_equipmentEffect, _player);
-        player.playerStats.elementalMastery.AddModifier(elementalMasteryModifer);
+        player.playerStats.IncreaseStatByModifier(elementalMasteryModifer, _equipmentEffect.cooldown, player.playerStats.elementalMastery);
 
         _equipmentEffect.equipment.SetIntoCooldown(_equipmentEffect);
     }
