@@ -31,7 +31,7 @@ public class PlayerItemDrop : ItemDrop
 
         for (int i = 0; i < currentEquipment.Count; i++)
         {
-            if (Random.Range(0, 100) <= chance2LooseCurrentEquipment)
+            if (Random.Range(0, 100) < chance2LooseCurrentEquipment)
             {
                 currentEquipmentToUnequip.Add(currentEquipment[i]);
             }
@@ -39,7 +39,7 @@ public class PlayerItemDrop : ItemDrop
 
         for (int i = 0; i < equipment.Count; i++)
         {
-            if (Random.Range(0, 100) <= chance2LooseEquipment)
+            if (Random.Range(0, 100) < chance2LooseEquipment)
             {
                 equipmentToUnequip.Add(equipment[i]);
             }
@@ -47,7 +47,7 @@ public class PlayerItemDrop : ItemDrop
 
         for (int i = 0; i < material.Count; i++)
         {
-            if (Random.Range(0, 100) <= chance2LooseMaterial)
+            if (Random.Range(0, 100) < chance2LooseMaterial)
             {
                 materialToLose.Add(material[i]);
             }

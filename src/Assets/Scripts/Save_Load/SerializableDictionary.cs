@@ -37,7 +37,7 @@ public class SerializableDictionary<TKey, TValue>
             Debug.LogWarning("Keys count is not equal to Values count!");
         }
 
-        for (int i = 0; i < keys.Count; i++)
+        for (int i = 0; i < Mathf.Min(keys.Count, values.Count); i++)
         {
             this.Add(keys[i], values[i]);
         }

@@ -12,7 +12,7 @@ public class ItemDrop : MonoBehaviour
         // get the possible drop items - use possibility 
         for(int i=0; i<possibleDrop.Length; i++)
         {
-            if(Random.Range(0,100)<= possibleDrop[i].dropRate)  // satisfied random possibility
+            if(Random.Range(0,100)< possibleDrop[i].dropRate)   // satisfied random possibility
             {                                                   //e.g. dropRate of a sword = 20%, then 20% possibiity of this sword
                                                                 //being choosed
                 dropList.Add(possibleDrop[i].itemData);

@@ -169,6 +169,7 @@ public class Inventory : MonoBehaviour,ISaveManager
             }
         }
 
+        RemoveItem(_equipment);// equip 从backpack转移入慈航
         if (_oldEquipment != null)
         {
             UnequipItem(_oldEquipment);
@@ -180,7 +181,7 @@ public class Inventory : MonoBehaviour,ISaveManager
         _equipment.AddModifiers();  // 装备button -> set up Attribute of player
         _equipment.TurnOnEffect();
 
-        RemoveItem(_equipment);// equip 从backpack转移入慈航
+        UpdateSlotUI();
         if (_equipment.equipmentType == EquipmentType.Flask)
         {
             PlayerManager.instance.player.isEquippedFlask = true;

@@ -257,6 +257,10 @@ public class ItemDataEquipment : ItemData
             {
                 sb.Append("+" + value +" " + name);
             }
+            else
+            {
+                sb.Append(value + " " + name);
+            }
         }
     }  
 

@@ -55,13 +55,13 @@ public class ShopperNPC : NPC {
 
     protected override void OnTriggerEnter2D(Collider2D collision) {
         base.OnTriggerEnter2D(collision);
-        if (this.isShopButtonOn) return;
+        if (this.isShopButtonOn || collision.GetComponent<Player>() == null) return;
         this.TurnOnShopButton();
     }
 
     protected override void OnTriggerExit2D(Collider2D collision) {
         base.OnTriggerExit2D(collision);
-        if (!this.isShopButtonOn) return;
+        if (!this.isShopButtonOn || collision.GetComponent<Player>() == null) return;
         this.TurnOffShopButton();
     }
 
