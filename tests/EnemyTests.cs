@@ -486,6 +486,21 @@ public class EnemyTests : Play
     }
 
     [Fact]
+    public void A_blackhole_opened_over_the_killed_skeleton_closes_and_lets_it_fade()
+    {
+        Saved(1000);
+        Tree("Blackhole");
+        var skeleton = Near<Skeleton>(PitRight + 1, 3);
+        Assert.True(Fight(() => skeleton, () => Dead(skeleton)));
+        Run("tap r");
+        Assert.True(Until(() => P.blackholeController != null, 1));
+        Assert.True(Until(() => P.blackholeController == null, 6));   // the dead is no target: no clone is sent, the hole closes
+        Assert.True(Until(() => P.stateMachine.currentState is PlayerIdleState, 1));
+        Assert.True(P.anim.gameObject.activeSelf);
+        Assert.True(Until(() => skeleton == null, 4));
+    }
+
+    [Fact]
     public void A_frozen_slime_shatters_at_the_next_strike()
     {
         Saved(1000);

@@ -133,12 +133,9 @@ public class SwordThrow_Skill_Controller : MonoBehaviour
         {
             if (enemies[indexOfEnemies] == null)
             {
-                if (indexOfEnemies == enemies.Count - 1)
-                {
-                    indexOfEnemies = 0;
-                    return;
-                }
                 enemies.RemoveAt(indexOfEnemies);
+                if (indexOfEnemies > enemies.Count - 1)
+                    indexOfEnemies = 0;
                 return;
             }
             transform.position = Vector2.MoveTowards(transform.position, enemies[indexOfEnemies].transform.position, bouncySpeed * Time.deltaTime);

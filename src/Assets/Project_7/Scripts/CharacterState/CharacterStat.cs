@@ -601,6 +601,7 @@ public class CharacterStats : MonoBehaviour
     protected virtual void Revive()
     {
         restReviveTimes--;
+        currentHealth = 0;
         IncreaseHealthBy(maxHealth.GetValue());
     }
 

@@ -43,7 +43,7 @@ public class CloneAnimationTriggers : MonoBehaviour
             }
             if (sword != null)
             {
-                if (!sword.isDisappear)
+                if (!sword.isDisappear && sword.enemy != null)
                 {
                     sword.PastDisappear(transform, sword.transform);
 

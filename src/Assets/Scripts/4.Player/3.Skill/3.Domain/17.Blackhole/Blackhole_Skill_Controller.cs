@@ -79,7 +79,7 @@ public class Blackhole_Skill_Controller : MonoBehaviour
 
             int index = Random.Range(0, targets.Count);
             Enemy target = targets[index];
-            if (target == null || target.gameObject == null)
+            if (target == null || target.gameObject == null || target.stats.isDead)
             {
                 targets.RemoveAt(index);
                 return;
