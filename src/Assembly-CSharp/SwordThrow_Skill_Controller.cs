@@ -94,6 +94,7 @@ public class SwordThrow_Skill_Controller : MonoBehaviour
         existTimer -= Time.deltaTime;
         if (existTimer < 0)
         {
+            existTimer = Mathf.Infinity;
             StartCoroutine(SwordDisappear());
         }
         if (canRotate)

@@ -160,7 +160,7 @@ public class SwordTime_Skill_Controller : MonoBehaviour
         currentColorAlpha = spriteRenderer.color.a;
         while (currentColorAlpha > 0.05f)
         {
-            currentColorAlpha -= colorLosingSpeed * (Time.time - _when2Disappear);
+            currentColorAlpha -= colorLosingSpeed * Time.deltaTime;
             spriteRenderer.color = new Color(1, 1, 1, currentColorAlpha);
             yield return null;
         }

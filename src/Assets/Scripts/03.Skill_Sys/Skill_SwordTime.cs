@@ -80,7 +80,7 @@ public class Skill_SwordTime : Skill
             SwordTime_Skill_Controller ps_c = ps.GetComponent<SwordTime_Skill_Controller>();
 
             if (ps_c.enemy == null){
-                return;
+                continue;
             }
 
             // Reset Stat

@@ -94,7 +94,6 @@ public class CryStal_Skill_Controller : MonoBehaviour
         if (target == null)
         {
             groundCollision = true;
-            StartCoroutine(CrystalDisappear());
             return;
         }
 
