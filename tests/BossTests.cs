@@ -10,10 +10,10 @@ using Object = UnityEngine.Object;
 public class BossTests : Play
 {
     #region Playing
-    // a saved game three steps before the sign of the scene before, continued from the main menu, then out through the sign
+    // a saved game three steps before the sign of the scene before, the flask worn, continued from the main menu, then out through the sign
     void Arrive(string _from, float _signX)
     {
-        Save(_from, new Vector2(_signX - 3, -1));
+        Save(_from, new Vector2(_signX - 3, -1), _equipment: "herb_flask");
         game = new Game(dir);
         Continue(2);
         game.Run("hold d 0.5");
@@ -31,10 +31,10 @@ public class BossTests : Play
 
     protected override void EachFrame() => Drink();
 
-    // the flask, when health runs low
+    // the flask, whenever a drink's worth of health (75) is lost
     void Drink()
     {
-        if (Health < 200 && P.flaskCooldownTimer < 0) game.Run("tap 1");
+        if (Health <= 425 && P.flaskCooldownTimer < 0) game.Run("tap 1");
     }
 
     void WalkTo(float _x)

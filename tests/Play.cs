@@ -17,10 +17,11 @@ public abstract class Play : IDisposable
     }
 
     #region Into the game
-    // a save file written as SaveManager writes it
-    protected void Save(string _scene, Vector2 _exit, int _souls = 0, int _health = 500, string _file = "save1.json", bool _passedTraining = false) =>
+    // a save file written as SaveManager writes it, with the one piece of equipment worn if given
+    protected void Save(string _scene, Vector2 _exit, int _souls = 0, int _health = 500, string _file = "save1.json", bool _passedTraining = false, string _equipment = null) =>
         new FileDataHandler(dir, _file, false).Save(new GameData { saveFileName = _file, sceneName = _scene, lastPlayedTime = "2025/1/1 12:00:00",
-            soulAmount = _souls, currentPlayerHealth = _health, exitPosition = _exit, hasPassedTraining = _passedTraining });
+            soulAmount = _souls, currentPlayerHealth = _health, exitPosition = _exit, hasPassedTraining = _passedTraining,
+            equipmentId = _equipment == null ? new() : new() { _equipment } });
 
     // the slot picked in the main menu, then the level given time to load
     protected void Continue(float _seconds = 3, int _slot = 1)

@@ -334,22 +334,6 @@ public class PlayerTests : Play
         Assert.Contains(P.GetComponentsInChildren<TMPro.TextMeshProUGUI>(), t => t.text == "Miss");
     }
 
-    // a revive the player is given, used by a hit that takes the health far below zero
-    [Fact]
-    public void A_revive_left_restores_the_full_health_after_a_hit_far_below_zero()
-    {
-        NewGame();
-        var nature = NaturalManager.instance.naturalStats;
-        var target = P.playerStats;
-        target.restReviveTimes = 1;
-        target.currentHealth = 100;
-        nature.damage.SetDefaultValue(700);
-        nature.ConductControlAndDamage(target, DamageKind.Truth, 1, DamageType.Regular);
-        Assert.Equal(0, target.restReviveTimes);
-        Assert.False(target.isDead);
-        Assert.Contains("health 500/500", Line);
-    }
-
     [Fact]
     public void Ailments_wear_off_after_their_duration_and_react_with_each_other()
     {

@@ -52,7 +52,6 @@ public class TressisAnimationTriggers : EnemeyAnimationTriggers
     #region SFX region
     private void SkillOnePreparingSound()
     {
-        AudioManager.instance?.PlaySFX(boss.skillOnePreparingSound, boss.transform, boss.skillOnePreparingSoundPitch);
         boss.PlaySFX(boss.skillOnePreparingSound, boss.skillOnePreparingSoundPitch);
     }
 
