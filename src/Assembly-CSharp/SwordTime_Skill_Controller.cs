@@ -146,14 +146,14 @@ public class SwordTime_Skill_Controller : MonoBehaviour
                 anim.SetTrigger("Dissipate");
             }
             isThereACoroutineExist = true;
-            StartCoroutine(PastStateDisappear(Time.time));
+            StartCoroutine(PastStateDisappear());
         }
     }
 
     /// <summary>
     /// 颜色渐变消失协程
     /// </summary>
-    private IEnumerator PastStateDisappear(float _when2Disappear)
+    private IEnumerator PastStateDisappear()
     {
         isDisappear = true;
 
