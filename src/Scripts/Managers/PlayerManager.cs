@@ -27,7 +27,7 @@ public class PlayerManager : MonoBehaviour, ISaveManager
         }
     }
     
-    public bool HaveEnoughSoul(int _soulCost)
+    public bool TrySpendSoul(int _soulCost)
     {
         if (_soulCost > soulAmount) return false;
         soulAmount -= _soulCost;

@@ -75,7 +75,7 @@ public class SkillTreeSlot_UI : MonoBehaviour, ISaveManager, IPointerClickHandle
             }
         }
 
-        if (!PlayerManager.instance.HaveEnoughSoul(soulCost))
+        if (!PlayerManager.instance.TrySpendSoul(soulCost))
         {
             UI.instance.TrunOnSkillUnlockMessage(3);
             return;

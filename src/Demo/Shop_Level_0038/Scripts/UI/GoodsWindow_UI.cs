@@ -64,7 +64,7 @@ public class GoodsWindow_UI : MonoBehaviour
   {
     TextMeshProUGUI textOfMessage = buyMessage.GetComponentInChildren<TextMeshProUGUI>(true);
 
-    if (PlayerManager.instance.HaveEnoughSoul(itemData.itemCost))
+    if (PlayerManager.instance.TrySpendSoul(itemData.itemCost))
     {
       if (itemData.itemType == ItemType.Material)
       {
