@@ -33,5 +33,5 @@ public class CraftWindow_UI : MonoBehaviour
         gameObject.SetActive(true);
     }
 
-    public void CraftItem() => Inventory.instance.CanCraft(item2Craft, item2Craft.craftingMaterials);
+    public void CraftItem() => Inventory.instance.TryCraft(item2Craft, item2Craft.craftingMaterials);
 }

@@ -297,7 +297,7 @@ public class Inventory : MonoBehaviour,ISaveManager
 
     }
 
-    public bool CanCraft(ItemDataEquipment _item2Craft, List<InventoryItem> _reuqiredMaterials)
+    public bool TryCraft(ItemDataEquipment _item2Craft, List<InventoryItem> _reuqiredMaterials)
     {
         Dictionary<InventoryItem, int> _temp = new Dictionary<InventoryItem, int>();
         for (int i = 0;i < _reuqiredMaterials.Count;i++)
