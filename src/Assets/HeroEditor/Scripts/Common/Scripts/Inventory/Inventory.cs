@@ -280,16 +280,16 @@ public class Inventory : MonoBehaviour,ISaveManager
                 _inventoryItem.RemoveStack();
         }
 
-        InventoryItem _inventoryItem2;
-        if( materialStashDictionary.TryGetValue(_item, out _inventoryItem2))
+        InventoryItem _materialItem;
+        if( materialStashDictionary.TryGetValue(_item, out _materialItem))
         {
-            if(_inventoryItem2.stackSize <= 1)
+            if(_materialItem.stackSize <= 1)
             {
-                materialStash.Remove(_inventoryItem2);
+                materialStash.Remove(_materialItem);
                 materialStashDictionary.Remove(_item);
             }
             else
-                _inventoryItem2.RemoveStack();
+                _materialItem.RemoveStack();
         }
 
 
