@@ -299,7 +299,7 @@ public class Inventory : MonoBehaviour,ISaveManager
 
     public bool TryCraft(ItemDataEquipment _item2Craft, List<InventoryItem> _reuqiredMaterials)
     {
-        Dictionary<InventoryItem, int> _temp = new Dictionary<InventoryItem, int>();
+        Dictionary<InventoryItem, int> _materialsToUse = new Dictionary<InventoryItem, int>();
         for (int i = 0;i < _reuqiredMaterials.Count;i++)
         {
             InventoryItem __material;
@@ -308,7 +308,7 @@ public class Inventory : MonoBehaviour,ISaveManager
                 if (__material.stackSize >= _reuqiredMaterials[i].stackSize)
                 {
                     // able to deduce stackSize
-                    _temp.Add(__material, _reuqiredMaterials[i].stackSize);
+                    _materialsToUse.Add(__material, _reuqiredMaterials[i].stackSize);
 
                 }
                 else
@@ -321,7 +321,7 @@ public class Inventory : MonoBehaviour,ISaveManager
         }
 
         // finished crafting
-        foreach(KeyValuePair<InventoryItem, int> __keypair in _temp)
+        foreach(KeyValuePair<InventoryItem, int> __keypair in _materialsToUse)
         {
             for (int j = 0;j< __keypair.Value; j++)
                 RemoveItem(__keypair.Key.data);
