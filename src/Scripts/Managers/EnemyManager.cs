@@ -68,7 +68,7 @@ public class EnemyManager : MonoBehaviour, ISaveManager
     public void SaveData(ref GameData _data)
     {
         // 1.添加所有敌人
-        List<string> toAddIds =
+        List<string> killedEnemyIds =
             enemyIds.Except(currentEnemyIds).ToList();
 
         foreach (string currentEnemyId in currentEnemyIds)
@@ -84,7 +84,7 @@ public class EnemyManager : MonoBehaviour, ISaveManager
         }
 
         // 2.删除被击杀的敌人
-        foreach (string id in toAddIds)
+        foreach (string id in killedEnemyIds)
         {
             if (!_data.enemies.ContainsKey(id))
             {
