@@ -28,7 +28,7 @@ public class ItemObjectTrigger : MonoBehaviour
         }
     }
 
-    private IEnumerator TurnOffCollisionCollision()
+    private IEnumerator TurnOffCollision()
     {
         boxCollider.enabled = false;
         yield return new WaitForSeconds(turnOffDuration);
@@ -37,6 +37,6 @@ public class ItemObjectTrigger : MonoBehaviour
 
     public void StartTurnOffCollisionCoroutine()
     {
-        StartCoroutine(TurnOffCollisionCollision());
+        StartCoroutine(TurnOffCollision());
     }
 }
