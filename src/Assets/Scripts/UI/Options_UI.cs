@@ -182,197 +182,197 @@ public class Options_UI : MonoBehaviour, ISaveManager
 
     public void Rebinding(PlayerInput _playerInput, string _functionName, int _bindingIndex = 0)
     {
-        InputActionReference tempRef = null;
-        TextMeshProUGUI tempText = null;
-        string tempString = "";
+        InputActionReference actionRef = null;
+        TextMeshProUGUI actionText = null;
+        string keyPath = "";
 
         switch (_functionName)
         {
             case "Jump":
-                tempRef = jumpActionRef;
-                tempText = jumpActionText;
+                actionRef = jumpActionRef;
+                actionText = jumpActionText;
                 break;
             case "Move Left":
-                tempRef = moveLeftActionRef;
-                tempText = moveLeftActionText;
+                actionRef = moveLeftActionRef;
+                actionText = moveLeftActionText;
                 break;
             case "Move Right":
-                tempRef = moveRightActionRef;
-                tempText = moveRightActionText;
+                actionRef = moveRightActionRef;
+                actionText = moveRightActionText;
                 break;
             case "Keep Down":
-                tempRef = keepDownActionRef;
-                tempText = keepDownActionText;
+                actionRef = keepDownActionRef;
+                actionText = keepDownActionText;
                 break;
             case "Attack":
-                tempRef = attackActionRef;
-                tempText = attackActionText;
+                actionRef = attackActionRef;
+                actionText = attackActionText;
                 break;
 
             case "Dash Skill":
-                tempRef = dashSkillActionRef;
-                tempText = dashSkillActionText;
+                actionRef = dashSkillActionRef;
+                actionText = dashSkillActionText;
                 break;
             case "Sword Throw Skill":
-                tempRef = swordThrowSkillActionRef;
-                tempText = swordThrowSkillActionText;
+                actionRef = swordThrowSkillActionRef;
+                actionText = swordThrowSkillActionText;
                 break;
             case "Crystal Skill":
-                tempRef = crystalSkillActionRef;
-                tempText = crystalSkillActionText;
+                actionRef = crystalSkillActionRef;
+                actionText = crystalSkillActionText;
                 break;
             case "Blackhole Skill":
-                tempRef = blackholeSkillActionRef;
-                tempText = blackholeSkillActionText;
+                actionRef = blackholeSkillActionRef;
+                actionText = blackholeSkillActionText;
                 break;
             case "Parry Skill":
-                tempRef = parrySkillActionRef;
-                tempText = parrySkillActionText;
+                actionRef = parrySkillActionRef;
+                actionText = parrySkillActionText;
                 break;
             case "Flask Use":
-                tempRef = flaskUseActionRef;
-                tempText = flaskUseActionText;
+                actionRef = flaskUseActionRef;
+                actionText = flaskUseActionText;
                 break;
 
             case "Character UI":
-                tempRef = characterUIActionRef;
-                tempText = characterUIActionText;
+                actionRef = characterUIActionRef;
+                actionText = characterUIActionText;
                 break;
             case "Craft UI":
-                tempRef = craftUIActionRef;
-                tempText = craftUIActionText;
+                actionRef = craftUIActionRef;
+                actionText = craftUIActionText;
                 break;
             case "Skill Tree UI":
-                tempRef = skillTreeUIActionRef;
-                tempText = skillTreeUIActionText;
+                actionRef = skillTreeUIActionRef;
+                actionText = skillTreeUIActionText;
                 break;
             case "Enemy Collection UI":
-                tempRef = enemyCollectionUIActionRef;
-                tempText = enemyCollectionUIActionText;
+                actionRef = enemyCollectionUIActionRef;
+                actionText = enemyCollectionUIActionText;
                 break;
             case "Options UI":
-                tempRef = optionsUIActionRef;
-                tempText = optionsUIActionText;
+                actionRef = optionsUIActionRef;
+                actionText = optionsUIActionText;
                 break;
 
             case "In Throw Module":
-                tempRef = inThrowModuleActionRef;
-                tempText = inThrowModuleActionText;
+                actionRef = inThrowModuleActionRef;
+                actionText = inThrowModuleActionText;
                 break;
         }
 
-        string originKeyPath = tempRef.action.bindings[_bindingIndex].effectivePath;
+        string originKeyPath = actionRef.action.bindings[_bindingIndex].effectivePath;
 
         _playerInput.SwitchCurrentActionMap("Rebinding");
-        tempText.text = "Waiting...";
-        tempRef.action.Disable();
-        tempRef.action.PerformInteractiveRebinding()
+        actionText.text = "Waiting...";
+        actionRef.action.Disable();
+        actionRef.action.PerformInteractiveRebinding()
             .WithTargetBinding(_bindingIndex)
             .OnMatchWaitForAnother(.1f)
             .WithCancelingThrough("<Keyboard>/escape")
             .OnComplete(operation =>
         {
-            tempString = operation.action.bindings[_bindingIndex].effectivePath;
+            keyPath = operation.action.bindings[_bindingIndex].effectivePath;
             // ---------- Comparison ----------
-            if (IsInputKeyAreadyExists(tempString))
+            if (IsInputKeyAreadyExists(keyPath))
             {
                 operation.Dispose();
                 _playerInput.SwitchCurrentActionMap("Control");
-                tempRef.action.Enable();
-                tempRef.action.ApplyBindingOverride(_bindingIndex, new InputBinding { overridePath = originKeyPath });
-                tempText.text = "[ " + Regex.Replace(originKeyPath, pattern, "").ToUpper() + " ]";
+                actionRef.action.Enable();
+                actionRef.action.ApplyBindingOverride(_bindingIndex, new InputBinding { overridePath = originKeyPath });
+                actionText.text = "[ " + Regex.Replace(originKeyPath, pattern, "").ToUpper() + " ]";
             }
             // ---------- Updating ----------
             else
             {
-                tempText.text = "[ " + Regex.Replace(tempString, pattern, "").ToUpper() + " ]";
+                actionText.text = "[ " + Regex.Replace(keyPath, pattern, "").ToUpper() + " ]";
                 operation.Dispose();
                 _playerInput.SwitchCurrentActionMap("Control");
-                tempRef.action.Enable();
-                UpdateKeyBindings(_functionName, tempString);
+                actionRef.action.Enable();
+                UpdateKeyBindings(_functionName, keyPath);
             }
         })
             .OnCancel(operation =>
         {
-            tempString = operation.action.bindings[_bindingIndex].effectivePath;
-            tempText.text = "[ " + Regex.Replace(tempString, pattern, "").ToUpper() + " ]";
+            keyPath = operation.action.bindings[_bindingIndex].effectivePath;
+            actionText.text = "[ " + Regex.Replace(keyPath, pattern, "").ToUpper() + " ]";
             operation.Dispose();
             _playerInput.SwitchCurrentActionMap("Control");
             _playerInput.currentActionMap.Enable();
-            UpdateKeyBindings(_functionName, tempString);
+            UpdateKeyBindings(_functionName, keyPath);
         })
             .Start();
     }
 
-    private void UpdateKeyBindings(string _functionName, string tempString)
+    private void UpdateKeyBindings(string _functionName, string _keyPath)
     {
         switch (_functionName)
         {
             case "Jump":
-                keyBindings.jumpKey = tempString;
+                keyBindings.jumpKey = _keyPath;
                 break;
             case "Move Left":
-                keyBindings.moveLeftKey = tempString;
+                keyBindings.moveLeftKey = _keyPath;
                 break;
             case "Move Right":
-                keyBindings.moveRightKey = tempString;
+                keyBindings.moveRightKey = _keyPath;
                 break;
             case "Keep Down":
-                keyBindings.keepDownKey = tempString;
+                keyBindings.keepDownKey = _keyPath;
                 break;
             case "Attack":
-                keyBindings.attackKey = tempString;
+                keyBindings.attackKey = _keyPath;
                 break;
 
             case "Dash Skill":
-                keyBindings.dashSkillKey = tempString;
+                keyBindings.dashSkillKey = _keyPath;
                 UpdateInGameUISkillKeyText();
                 break;
             case "Sword Throw Skill":
-                keyBindings.swordThrowSkillKey = tempString;
-                aimActionRef.action.ApplyBindingOverride(tempString);
+                keyBindings.swordThrowSkillKey = _keyPath;
+                aimActionRef.action.ApplyBindingOverride(_keyPath);
                 UpdateInGameUISkillKeyText();
                 break;
             case "Crystal Skill":
-                keyBindings.crystalSkillKey = tempString;
+                keyBindings.crystalSkillKey = _keyPath;
                 UpdateInGameUISkillKeyText();
                 break;
             case "Blackhole Skill":
-                keyBindings.blackholeSkillKey = tempString;
+                keyBindings.blackholeSkillKey = _keyPath;
                 UpdateInGameUISkillKeyText();
                 break;
             case "Parry Skill":
-                keyBindings.parrySkillKey = tempString;
+                keyBindings.parrySkillKey = _keyPath;
                 UpdateInGameUISkillKeyText();
                 break;
             case "Flask Use":
-                keyBindings.flaskUseKey = tempString;
+                keyBindings.flaskUseKey = _keyPath;
                 UpdateInGameUISkillKeyText();
                 break;
 
             case "Character UI":
-                keyBindings.characterUIKey = tempString;
+                keyBindings.characterUIKey = _keyPath;
                 UpdateInGameUIUIKeyText();
                 break;
             case "Craft UI":
-                keyBindings.craftUIKey = tempString;
+                keyBindings.craftUIKey = _keyPath;
                 UpdateInGameUIUIKeyText();
                 break;
             case "Skill Tree UI":
-                keyBindings.skillTreeUIKey = tempString;
+                keyBindings.skillTreeUIKey = _keyPath;
                 UpdateInGameUIUIKeyText();
                 break;
             case "Enemy Collection UI":
-                keyBindings.enemyCollectionUIKey = tempString;
+                keyBindings.enemyCollectionUIKey = _keyPath;
                 UpdateInGameUIUIKeyText();
                 break;
             case "Options UI":
-                keyBindings.optionsUIKey = tempString;
+                keyBindings.optionsUIKey = _keyPath;
                 UpdateInGameUIUIKeyText();
                 break;
 
             case "In Throw Module":
-                keyBindings.inThrowModuelKey = tempString;
+                keyBindings.inThrowModuelKey = _keyPath;
                 break;
         }
     }
