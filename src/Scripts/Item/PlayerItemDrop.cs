@@ -24,7 +24,7 @@ public class PlayerItemDrop : ItemDrop
             new List<InventoryItem>();
         // *装备丢失
         List<InventoryItem> equipment = inventory.GetEquipemntList();
-        List<InventoryItem> equipmentToUnequip = new List<InventoryItem>();
+        List<InventoryItem> equipmentToLose = new List<InventoryItem>();
         // *材料丢失
         List<InventoryItem> material = inventory.GetMaterialList();
         List<InventoryItem> materialToLose = new List<InventoryItem>();
@@ -41,7 +41,7 @@ public class PlayerItemDrop : ItemDrop
         {
             if (Random.Range(0, 100) < chance2LooseEquipment)
             {
-                equipmentToUnequip.Add(equipment[i]);
+                equipmentToLose.Add(equipment[i]);
             }
         }
 
@@ -62,7 +62,7 @@ public class PlayerItemDrop : ItemDrop
             inventory.RemoveItem(currentEquipmentItem.data);
         }
 
-        foreach (InventoryItem equipmentItem in equipmentToUnequip)
+        foreach (InventoryItem equipmentItem in equipmentToLose)
         {
             DropItem(equipmentItem.data);
             inventory.RemoveItem(equipmentItem.data);
