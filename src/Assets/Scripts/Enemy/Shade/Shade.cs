@@ -115,16 +115,16 @@ public class Shade : Enemy
 
         int value = 0;
 
-        value = (int)Math.Ceiling((double)(_stats.damage.GetValue() * _rate));
+        value = (int)Math.Ceiling(_stats.damage.GetValue() * _rate);
         this.stats.damage.SetDefaultValue(value);
 
-        value = (int)Math.Ceiling((double)(_stats.maxHealth.GetValue() * _rate));
+        value = (int)Math.Ceiling(_stats.maxHealth.GetValue() * _rate);
         this.stats.maxHealth.SetDefaultValue(value);
 
-        value = (int)Math.Ceiling((double)(_stats.defense.GetValue() * _rate));
+        value = (int)Math.Ceiling(_stats.defense.GetValue() * _rate);
         this.stats.defense.SetDefaultValue(value);
 
-        value = (int)Math.Ceiling((double)(_stats.magicResistance.GetValue() * _rate));
+        value = (int)Math.Ceiling(_stats.magicResistance.GetValue() * _rate);
         this.stats.magicResistance.SetDefaultValue(value);
 
         this.stats.criticalChance.SetDefaultValue(20);
