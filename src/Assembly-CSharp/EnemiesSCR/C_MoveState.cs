@@ -4,7 +4,7 @@ public class C_MoveState : C_GroundState
 {
     BlueFire boss;
     private bool isBackingOff;
-    private const float BackingOffSpeedMultiplier = 0.1f;
+    private const float BackingOffSpeedReduction = 0.1f;
     public C_MoveState(Enemy _enemyBase, EnemyStateMachine _stateMachine, string _animBoolName, BlueFire _boss) : base(_enemyBase, _stateMachine, _animBoolName, _boss)
     {
         boss = _boss;
@@ -29,7 +29,7 @@ public class C_MoveState : C_GroundState
     }
     private void HandleBackingOff()
     {
-        float moveBackSpeed = (boss.moveSpeed - BackingOffSpeedMultiplier) * -1f * boss.facingRight;
+        float moveBackSpeed = (boss.moveSpeed - BackingOffSpeedReduction) * -1f * boss.facingRight;
         boss.SetVelocity(moveBackSpeed, rb.velocity.y);
         if (!boss.busyForAttackReturn)
         {
