@@ -75,19 +75,19 @@ public class BlueFire : Enemy
     public void SetupBlueFire(EnemyStats _stats, float _rate, KuiLong _boss, int _perBlueFireReductionImprove)
     {
 
-        int tempValue = 0;
+        int scaledValue = 0;
 
-        tempValue = (int)Math.Ceiling(_stats.damage.GetValue() * _rate);
-        stats.damage.SetDefaultValue(tempValue);
+        scaledValue = (int)Math.Ceiling(_stats.damage.GetValue() * _rate);
+        stats.damage.SetDefaultValue(scaledValue);
 
 
-        tempValue = (int)Math.Ceiling(_stats.maxHealth.GetValue() * _rate);
-        stats.maxHealth.SetDefaultValue(tempValue);
+        scaledValue = (int)Math.Ceiling(_stats.maxHealth.GetValue() * _rate);
+        stats.maxHealth.SetDefaultValue(scaledValue);
 
-        tempValue = (int)Math.Ceiling(_stats.defense.GetValue() * _rate);
-        stats.defense.SetDefaultValue(tempValue);
-        tempValue = (int)Math.Ceiling(_stats.magicResistance.GetValue() * _rate);
-        stats.magicResistance.SetDefaultValue(tempValue);
+        scaledValue = (int)Math.Ceiling(_stats.defense.GetValue() * _rate);
+        stats.defense.SetDefaultValue(scaledValue);
+        scaledValue = (int)Math.Ceiling(_stats.magicResistance.GetValue() * _rate);
+        stats.magicResistance.SetDefaultValue(scaledValue);
 
 
         stats.criticalChance.SetDefaultValue(20);
