@@ -25,10 +25,10 @@ public class Skill_SwordTime : Skill
     public void EverthingIntoPast()
     {
         if (pastStates.Count != 0){
-            foreach (GameObject ps in pastStates){
-                SwordTime_Skill_Controller ps_c = ps.GetComponent<SwordTime_Skill_Controller>();
-                ps_c.StartPastStateDisappear();
-                Destroy(ps_c.gameObject);
+            foreach (GameObject pastState in pastStates){
+                SwordTime_Skill_Controller pastStateController = pastState.GetComponent<SwordTime_Skill_Controller>();
+                pastStateController.StartPastStateDisappear();
+                Destroy(pastStateController.gameObject);
             }
             pastStates.Clear();
         }
@@ -36,12 +36,12 @@ public class Skill_SwordTime : Skill
         colliders = Physics2D.OverlapCircleAll(affectRangeCheck.position, affectRangeRadius);
 
         foreach (Collider2D hit in colliders){
-            Enemy e = hit.GetComponent<Enemy>();
+            Enemy enemy = hit.GetComponent<Enemy>();
             
-            if (e != null && !e.enemyStats.isDead){
-                GameObject p = e.CreatePastState(swordTimeBoosted, e.facingRight, e, pastStateDuration);
-                if (p != null)
-                    pastStates.Add(p);
+            if (enemy != null && !enemy.enemyStats.isDead){
+                GameObject pastState = enemy.CreatePastState(swordTimeBoosted, enemy.facingRight, enemy, pastStateDuration);
+                if (pastState != null)
+                    pastStates.Add(pastState);
             }
         }
     }
@@ -76,19 +76,19 @@ public class Skill_SwordTime : Skill
     private void LockFragile() {
         swordTimeBoosted = false;
 
-        foreach (GameObject ps in pastStates){
-            SwordTime_Skill_Controller ps_c = ps.GetComponent<SwordTime_Skill_Controller>();
+        foreach (GameObject pastState in pastStates){
+            SwordTime_Skill_Controller pastStateController = pastState.GetComponent<SwordTime_Skill_Controller>();
 
-            if (ps_c.enemy == null){
+            if (pastStateController.enemy == null){
                 continue;
             }
 
             // Reset Stat
-            if (ps_c.enemy.swordBuffCoroutine != null) {
-                ps_c.enemy.enemyStats.StopModifyBuffCoroutine(
-                    ps_c.enemy.swordBuffCoroutine,
+            if (pastStateController.enemy.swordBuffCoroutine != null) {
+                pastStateController.enemy.enemyStats.StopModifyBuffCoroutine(
+                    pastStateController.enemy.swordBuffCoroutine,
                     35,
-                    ps_c.enemy.enemyStats.fragility);
+                    pastStateController.enemy.enemyStats.fragility);
             }
         }
     }
