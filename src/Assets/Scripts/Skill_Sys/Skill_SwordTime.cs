@@ -87,7 +87,7 @@ public class Skill_SwordTime : Skill
             if (pastStateController.enemy.swordBuffCoroutine != null) {
                 pastStateController.enemy.enemyStats.StopModifyBuffCoroutine(
                     pastStateController.enemy.swordBuffCoroutine,
-                    35,
+                    (int)StatsModifierType.SwordFlyBuff,
                     pastStateController.enemy.enemyStats.fragility);
             }
         }
