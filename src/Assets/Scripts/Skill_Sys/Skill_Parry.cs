@@ -34,7 +34,7 @@ public class Skill_Parry : Skill
         coolDownTimer = coolDown/3;
         
         // Stronger Parry Skill Tree - parrying features
-        if ((int)parryType >= (int)ParryType.Durable){
+        if (parryType >= ParryType.Durable){
             if (durableBuffCoroutine != null) {
                 player.playerStats.StopMultiplyBuffCoroutine(
                     durableBuffCoroutine,
@@ -49,7 +49,7 @@ public class Skill_Parry : Skill
         }
 
         // Much Stronger Parry Skill Tree - parrying features
-        if ((int)parryType >= (int)ParryType.Royal){
+        if (parryType >= ParryType.Royal){
             int increaseHealth = (int)System.Math.Ceiling(player.playerStats.maxHealth.GetValue()*0.1f);
             player.playerStats.IncreaseHealthBy(increaseHealth);
 
