@@ -69,18 +69,18 @@ public class EnemyStats : CharacterStats
 
     public override void DecreaseHealthBy(int _damage)
     {
-        int in_loop_amount;
+        int sharedDamage;
         if(mirrors.Count != 0)
         {
-            in_loop_amount = (int)((float)_damage * mirrors[0].sharedRate);
-            mirrors[0].ShareDamage((int)in_loop_amount);
+            sharedDamage = (int)(_damage * mirrors[0].sharedRate);
+            mirrors[0].ShareDamage(sharedDamage);
         }
         else
         {
-            in_loop_amount = 0;
+            sharedDamage = 0;
         }
 
-        currentHealth -= (_damage - in_loop_amount);
+        currentHealth -= (_damage - sharedDamage);
 
         onHealthDecreased?.Invoke();
     }
