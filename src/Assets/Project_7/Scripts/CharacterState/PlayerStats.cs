@@ -136,8 +136,7 @@ public class PlayerStats : CharacterStats
         invincibleState = true;
         FreeOfAllAilments(true);
         player.entityFX.InvokeRepeating(nameof(player.entityFX.ClearColorBlinkFX), 0f, 0.1f);
-        float time = 1.25f;
-        float timer = time;
+        float timer = 1.25f;
         while (timer > 0)
         {
             invincibleState = true;
