@@ -605,23 +605,23 @@ public class Player : Entity
     //水晶位置控制，isChanged表示不同状态下显示不一样的位置
     public void ChangeCrystalPosition(bool isChanged, string eventnName)
     {
-        float tmp;
+        float yOffset;
         if (eventnName == "KeepDown")
-            tmp = 0.55f;
+            yOffset = 0.55f;
         else if (eventnName == "Slide")
-            tmp = 1f;
+            yOffset = 1f;
         else
-            tmp = 0;
+            yOffset = 0;
 
         if (!isChanged)
         {
             foreach (var crystal in crystals)
-                crystal.transform.position = new Vector2(crystal.transform.position.x, crystal.transform.position.y - tmp);
+                crystal.transform.position = new Vector2(crystal.transform.position.x, crystal.transform.position.y - yOffset);
         }
         else
         {
             foreach (var crystal in crystals)
-                crystal.transform.position = new Vector2(crystal.transform.position.x, crystal.transform.position.y + tmp);
+                crystal.transform.position = new Vector2(crystal.transform.position.x, crystal.transform.position.y + yOffset);
         }
     }
 
