@@ -705,34 +705,34 @@ public class Player : Entity
     #region 装备使用
     public void PlayerWeaponEffect(string model, List<Enemy> _enemies = null)
     {
-        var tmp = Inventory.instance.GetEquipmentByType(EquipmentType.Weapon);
+        var equipment = Inventory.instance.GetEquipmentByType(EquipmentType.Weapon);
 
-        tmp?.ExecuteItemEffect(model, this, _enemies);
+        equipment?.ExecuteItemEffect(model, this, _enemies);
     }
 
     public void PlayerAmuletEffect(string model)
     {
         List<Enemy> enemies = skill.crystal.FindAllEnemies(skill.crystal.enemyCheck, skill.crystal.enemyCheckRadius);
 
-        var tmp = Inventory.instance.GetEquipmentByType(EquipmentType.Amulet);
+        var equipment = Inventory.instance.GetEquipmentByType(EquipmentType.Amulet);
 
-        tmp?.ExecuteItemEffect(model, this, enemies);
+        equipment?.ExecuteItemEffect(model, this, enemies);
     }
 
     public void PlayerFlaskEffect(string model)
     {
         List<Enemy> enemies = skill.crystal.FindAllEnemies(skill.crystal.enemyCheck, skill.crystal.enemyCheckRadius);
 
-        var tmp = Inventory.instance.GetEquipmentByType(EquipmentType.Flask);
+        var equipment = Inventory.instance.GetEquipmentByType(EquipmentType.Flask);
 
-        tmp?.ExecuteItemEffect(model, this, enemies);
+        equipment?.ExecuteItemEffect(model, this, enemies);
     }
 
     public void PlayerArmorEffect(string model)
     {
-        var tmp = Inventory.instance.GetEquipmentByType(EquipmentType.Armor);
+        var equipment = Inventory.instance.GetEquipmentByType(EquipmentType.Armor);
 
-        tmp?.ExecuteItemEffect(model, this, null);
+        equipment?.ExecuteItemEffect(model, this, null);
     }
     #endregion
 
