@@ -37,7 +37,7 @@ public class Skill_Clone : Skill
 
     public void CreateClone(Transform _newTranform, CloneOriginal _cloneOriginal)
     {
-        GameObject cloneTemp;
+        GameObject newClone;
 
         if (currentCloneNumber < maxCloneNumber)
         {
@@ -45,8 +45,8 @@ public class Skill_Clone : Skill
             {
                 currentCloneNumber++;
 
-                cloneTemp = Instantiate(clonePrefab);
-                cloneInList.Add(cloneTemp);
+                newClone = Instantiate(clonePrefab);
+                cloneInList.Add(newClone);
             }
         }
         else if (currentCloneNumber == maxCloneNumber)
@@ -57,17 +57,17 @@ public class Skill_Clone : Skill
                 cloneInList.RemoveAt(0);
                 clone.GetComponent<Clone_Skill_Controller>().StartCloneDisappear(true);
 
-                cloneTemp = Instantiate(clonePrefab);
-                cloneInList.Add(cloneTemp);
+                newClone = Instantiate(clonePrefab);
+                cloneInList.Add(newClone);
             }
         }
         else
         {
-            cloneTemp = Instantiate(clonePrefab);
+            newClone = Instantiate(clonePrefab);
             Debug.Log("Current number can not bigger than max number!");
         }
 
-        cloneTemp.GetComponent<Clone_Skill_Controller>().SetupClone(_newTranform.position,
+        newClone.GetComponent<Clone_Skill_Controller>().SetupClone(_newTranform.position,
             cloneDuration, cloneAttackUnlocked, cloneBoosted, player.facingRight,
             _cloneOriginal, damageKind, inheritPercentage);
     }
