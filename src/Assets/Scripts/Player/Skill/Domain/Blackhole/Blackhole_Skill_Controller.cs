@@ -93,9 +93,9 @@ public class Blackhole_Skill_Controller : MonoBehaviour
 
     private void OnTriggerExit2D(Collider2D collision)
     {
-        var npc = collision.GetComponent<Enemy>();
+        var enemy = collision.GetComponent<Enemy>();
 
-        if (npc != null && npc.stats.isFrozen == false)
+        if (enemy != null && enemy.stats.isFrozen == false)
         {
             collision.GetComponent<Enemy>().FreezeTime(false);
         }
