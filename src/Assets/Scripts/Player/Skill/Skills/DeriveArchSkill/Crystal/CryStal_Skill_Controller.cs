@@ -137,8 +137,8 @@ public class CryStal_Skill_Controller : MonoBehaviour
             }
 
             // 雷击特效：相当于每次触发都放Buff特效
-            GameObject newThunderPrefab = Instantiate(thunderPrefab, transform.position, Quaternion.identity);
-            newThunderPrefab.GetComponent<Thunder_Skill_Controller>().SetupThunder(player, target);
+            GameObject newThunder = Instantiate(thunderPrefab, transform.position, Quaternion.identity);
+            newThunder.GetComponent<Thunder_Skill_Controller>().SetupThunder(player, target);
 
             // 造成傷害
             if (target.stats.isThundered)
