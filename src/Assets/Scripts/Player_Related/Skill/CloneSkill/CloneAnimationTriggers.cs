@@ -22,10 +22,10 @@ public class CloneAnimationTriggers : MonoBehaviour
 
     private void AttackTrigger()
     {
-        foreach(Collider2D enemy in Physics2D.OverlapCircleAll(clone.attackCheck.position, clone.attackCheckRadius))
+        foreach(Collider2D collider in Physics2D.OverlapCircleAll(clone.attackCheck.position, clone.attackCheckRadius))
         {
-            Enemy enemyEntity = enemy.GetComponent<Enemy>();
-            SwordTime_Skill_Controller sword = enemy.GetComponent<SwordTime_Skill_Controller>();
+            Enemy enemyEntity = collider.GetComponent<Enemy>();
+            SwordTime_Skill_Controller sword = collider.GetComponent<SwordTime_Skill_Controller>();
             if(enemyEntity != null)
             {
                 if (clone.cloneOriginal == CloneOriginal.PlayerDash)
