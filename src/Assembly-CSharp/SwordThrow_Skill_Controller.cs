@@ -144,10 +144,10 @@ public class SwordThrow_Skill_Controller : MonoBehaviour
             {
                 rb.velocity = new Vector2(0, 0);
                 Enemy newEnemy = enemies[indexOfEnemies].GetComponentInParent<Enemy>();
-                bool result =  player.playerStats.ConductControlAndDamage(newEnemy.enemyStats, 
+                bool isMissed =  player.playerStats.ConductControlAndDamage(newEnemy.enemyStats, 
                     player.skill.swordThrow.damageKind, 
                     player.skill.swordThrow.bouncyBaseRate + player.skill.swordThrow.bouncyIncreaseRate * amountOfBouncy, DamageType.SwordFly);
-                if (result)
+                if (isMissed)
                 {
                     newEnemy.PlaySFX(newEnemy.missSound, newEnemy.originalMissSoundPitch);
                 } else
@@ -175,7 +175,7 @@ public class SwordThrow_Skill_Controller : MonoBehaviour
 
     private void OnTriggerEnter2D(Collider2D collision)
     {
-        bool result = false;
+        bool isMissed = false;
 
         enemy = collision.GetComponent<Enemy>();
         CollisionRelated(collision, enemy);
@@ -192,29 +192,29 @@ public class SwordThrow_Skill_Controller : MonoBehaviour
             // Calculate player's damage
             if (isReturning)
             {
-                result =  player.playerStats.ConductControlAndDamage(enemy.stats, player.skill.swordThrow.damageKind, 
+                isMissed =  player.playerStats.ConductControlAndDamage(enemy.stats, player.skill.swordThrow.damageKind, 
                     player.skill.swordThrow.bouncyReturnBaseRate + player.skill.swordThrow.bouncyReturnIncreaseRate * (player.skill.swordThrow.maxAmountBouncy - amountOfBouncy), DamageType.Regular);
             }
             else
             {
                 if (swordType == SwordType.BounceSword) //If it is a bounce sword
                 {
-                    result = player.playerStats.ConductControlAndDamage(enemy.enemyStats, player.skill.swordThrow.damageKind, player.skill.swordThrow.bouncyBaseRate + player.skill.swordThrow.bouncyIncreaseRate * amountOfBouncy, DamageType.SwordFly);
+                    isMissed = player.playerStats.ConductControlAndDamage(enemy.enemyStats, player.skill.swordThrow.damageKind, player.skill.swordThrow.bouncyBaseRate + player.skill.swordThrow.bouncyIncreaseRate * amountOfBouncy, DamageType.SwordFly);
                 }
                 if (swordType == SwordType.LightingSword) // If it is a lighting sword
                 {
-                    result =  player.playerStats.ConductControlAndDamage(enemy.enemyStats, player.skill.swordThrow.damageKind, player.skill.swordThrow.lightRate, DamageType.SwordFly);
+                    isMissed =  player.playerStats.ConductControlAndDamage(enemy.enemyStats, player.skill.swordThrow.damageKind, player.skill.swordThrow.lightRate, DamageType.SwordFly);
                 }
                 else if (swordType == SwordType.InfSword) // If it is an infinite sword
                 {
                     // Last hit will incease the current rate.
-                    result = player.playerStats.ConductControlAndDamage(enemy.enemyStats, player.skill.swordThrow.damageKind, 
+                    isMissed = player.playerStats.ConductControlAndDamage(enemy.enemyStats, player.skill.swordThrow.damageKind, 
                         player.skill.swordThrow.infRate + player.skill.swordThrow.infCombos * player.skill.swordThrow.infIncreaserate, DamageType.SwordFly);
                     player.skill.swordThrow.infCombos = Mathf.Min(player.skill.swordThrow.maxInfCombos, player.skill.swordThrow.infCombos + 1);
                 }
             }
 
-            if (result)
+            if (isMissed)
             {
                 enemy.PlaySFX(enemy.missSound, enemy.originalMissSoundPitch);
             } else
