@@ -227,11 +227,11 @@ public class SwordThrow_Skill_Controller : MonoBehaviour
             {
                 Collider2D[] nearEnemies = Physics2D.OverlapCircleAll(transform.position, enemyCheckRadius, whatIsEnemy);
 
-                foreach (Collider2D ne in nearEnemies)
+                foreach (Collider2D collider in nearEnemies)
                 {
-                    Enemy enemyCheck = ne.GetComponent<Enemy>();
-                    if (enemyCheck != null)
-                        enemies.Add(enemyCheck.pastCrystalGenerateTransform);
+                    Enemy nearEnemy = collider.GetComponent<Enemy>();
+                    if (nearEnemy != null)
+                        enemies.Add(nearEnemy.pastCrystalGenerateTransform);
                 }
             }
         }
