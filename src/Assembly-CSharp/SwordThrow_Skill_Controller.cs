@@ -311,11 +311,11 @@ public class SwordThrow_Skill_Controller : MonoBehaviour
 
     private IEnumerator SwordDisappear()
     {
-        float _swordColorAlpha = spriteRenderer.color.a;
-        while (_swordColorAlpha > 0.05f)
+        float swordColorAlpha = spriteRenderer.color.a;
+        while (swordColorAlpha > 0.05f)
         {
-            _swordColorAlpha -= Time.deltaTime * colorLosingSpeed;
-            spriteRenderer.color = new Color(1, 1, 1, _swordColorAlpha);
+            swordColorAlpha -= Time.deltaTime * colorLosingSpeed;
+            spriteRenderer.color = new Color(1, 1, 1, swordColorAlpha);
             yield return null;
         }
         spriteRenderer.color = new Color(1, 1, 1, 0);
