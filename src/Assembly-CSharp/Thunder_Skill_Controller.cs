@@ -60,9 +60,9 @@ public class Thunder_Skill_Controller : MonoBehaviour
     public Entity ThunderFindNextTarget()
     {
         Collider2D[] nearEnemies = Physics2D.OverlapCircleAll(transform.position, thunderCheckRadius);
-        foreach (Collider2D en in nearEnemies)
+        foreach (Collider2D collider in nearEnemies)
         {
-            Entity _newEnemy = en.GetComponent<Entity>();
+            Entity _newEnemy = collider.GetComponent<Entity>();
             if (_newEnemy != null)
             {
                 if (_newEnemy != target && _newEnemy.GetType() != origin.GetType() && _newEnemy.spriteRenderer.color.a != 0) // 比如在敌人死亡后闪电位置大于零，访问_newEnemy.isDead就会报错
