@@ -40,20 +40,20 @@ public class PlayerCounterAttackState : PlayerState
 
         if (colliders.Length > 0)
         {
-            foreach (var c in colliders)
+            foreach (var collider in colliders)
             {
-                Enemy e = c.GetComponent<Enemy>();
+                Enemy enemy = collider.GetComponent<Enemy>();
 
-                if (e != null && e.isPlayerCounterSuccessful())
+                if (enemy != null && enemy.isPlayerCounterSuccessful())
                 {
                     player.skill.parry.UseSkill();
                     stateTimer = 999;
 
                     player.anim.SetBool("SuccesfulCounterAttack", true);
 
-                    player.playerStats.ConductControlAndDamage(e.stats, player.skill.parry.damageKind, player.playerStats.counterRate, DamageType.Regular);
+                    player.playerStats.ConductControlAndDamage(enemy.stats, player.skill.parry.damageKind, player.playerStats.counterRate, DamageType.Regular);
 
-                    player.PlayHitSomethingSound(e.GetWasHitSound());
+                    player.PlayHitSomethingSound(enemy.GetWasHitSound());
                 }
             }
         }
