@@ -105,11 +105,11 @@ public class Skill_Crystal : Skill
 
     public void InitCrystalAmount(int currentCrystalAmount)
     {
-        int currentIndexTemp = crystals.Count - 1;
+        int indexToHide = crystals.Count - 1;
 
         for (int i = 0; i < crystals.Count - currentCrystalAmount; i++)
         {
-            crystals[currentIndexTemp--].gameObject.SetActive(false);
+            crystals[indexToHide--].gameObject.SetActive(false);
         }
 
         player.CrystalColorChange();
