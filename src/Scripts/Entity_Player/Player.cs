@@ -578,7 +578,7 @@ public class Player : Entity
         while(UI.instance.isGamePaused)
             yield return null;
 
-        AudioManager.instance?.PlaySFX(30, null);
+        AudioManager.instance?.PlaySFX(AudioManager.SFXSoundName.DropItem, null);
     }
 
     /// <summary>
